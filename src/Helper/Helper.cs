@@ -1,0 +1,4 @@
+// ExcelManager imports this namespace; nothing in it is used.
+namespace FaceServerManager.Helper
+{
+}
