@@ -537,7 +537,7 @@ namespace FaceServerManager
             if (bm != null)
             {
                 
-                bm.Save(tempFile, System.Drawing.Imaging.ImageFormat.Jpeg);
+                using (FileStream fs = File.Create(tempFile)) bm.Save(fs, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             this.VideoDisConnect();
             showPictBox(this.picFacePhoto, tempFile);

@@ -25,7 +25,6 @@ namespace FaceServerManager
     {
         public Form1()
         {
-            UpdateDataBase();
 
             var OpenFileDialogError = ConfigurationManager.AppSettings["OpenFileDialogError"];
 
@@ -91,6 +90,7 @@ namespace FaceServerManager
                 {
                     File.Copy(Application.StartupPath + "\\Initialdb\\FaceData.accdb", GlobalHelper.Path_Data);
                 }
+                UpdateDataBase();
                 //获取一下设备信息
                 GlobalHelper.UpdateGolbalDevlist();
 
@@ -1019,7 +1019,7 @@ namespace FaceServerManager
         {
             try
             {
-                Bitmap bmp = new Bitmap(Imagefilename);
+                Bitmap bmp = new Bitmap(new MemoryStream(File.ReadAllBytes(Imagefilename)));
 
                 MemoryStream ms = new MemoryStream();
                 bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);

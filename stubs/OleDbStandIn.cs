@@ -22,9 +22,12 @@ namespace System.Data.OleDb
             {
                 DataSource = access["Data Source"].ToString().Replace('\\', Path.DirectorySeparatorChar),
                 FailIfMissing = true, // Access does not create a missing file
-                DateTimeFormat = SQLiteDateFormats.CurrentCulture // date columns hold the callers' own text
+                DateTimeFormat = SQLiteDateFormats.CurrentCulture, // date columns hold the callers' own text
+                Flags = SQLiteConnectionFlags.Default | SQLiteConnectionFlags.UseConnectionTypes
             };
             Inner = new SQLiteConnection(sqlite.ToString());
+            // An auto-numbered key is INTEGER here but a 32-bit COUNTER in Access.
+            Inner.AddTypeMapping("INTEGER", DbType.Int32, false);
         }
 
         public void Open() { OleDbException.Wrap(() => { Inner.Open(); return 0; }); }
