@@ -146,7 +146,7 @@ namespace FaceServerManager
                 textBox7.Text = filepath;
                 showPictBox(picFacePhoto, filepath);
                 cbxUserGroup.SelectedValue = userInfo.GroupID;
-                this.cbxSex.SelectedValue = userInfo.Sex;
+                this.cbxSex.SelectedValue = userInfo.Sex.ToString();
                 this.txtEmployeeNumber.Text = userInfo.EmployeeNumber;
             }
         }

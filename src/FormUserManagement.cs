@@ -796,7 +796,7 @@ namespace FaceServerManager
                     {
                         // On Windows a three-letter extension pattern also matches longer
                         // extensions, so "*.xls" picks up .xlsx workbooks as well.
-                        string[] files = Directory.GetFiles(foldPath, "*.xls");
+                        string[] files = Directory.GetFiles(foldPath, "*.xls*");
                         if (files.Count() <= 0)
                         {
                             MessageBox.Show(GlobalHelper.ChangeMessage("未找到excel文件","Excel file not found"));
@@ -1400,7 +1400,7 @@ namespace FaceServerManager
             int icol = e.ColumnIndex;
             int irow = e.RowIndex;
             string cellname = dgvUser.Columns[e.ColumnIndex].Name;
-            if (icol == dgvUser.Columns["dgv_select"].Index && irow != -1)
+            if (icol == dgvUser.Columns["dgv_Select"].Index && irow != -1)
             {
                 DataGridViewCheckBoxCell ch1 = (DataGridViewCheckBoxCell)dgvUser.Rows[irow].Cells[icol];
                 string value = ch1.EditedFormattedValue.ToString();
