@@ -25,8 +25,8 @@ namespace FaceServerManager.Tests
         /// <summary>Texts of the message boxes shown since the last FreshDb.</summary>
         public static List<string> Boxes = new List<string>();
 
-        /// <summary>The answer given to the next message boxes (Yes/OK).</summary>
-        public static DialogResult BoxAnswer = DialogResult.Yes;
+        /// <summary>The answer given to the next message boxes (the handlers test for OK).</summary>
+        public static DialogResult BoxAnswer = DialogResult.OK;
 
         /// <summary>Called once for each modal dialog (not a message box) that opens.</summary>
         public static Action<Form> OnDialog;
@@ -103,7 +103,7 @@ namespace FaceServerManager.Tests
                 GlobalHelper.IsOnLineModel = true;
                 GlobalHelper.TestModel = 0;
                 Boxes.Clear();
-                BoxAnswer = DialogResult.Yes;
+                BoxAnswer = DialogResult.OK;
                 OnDialog = null;
             });
         }
@@ -142,7 +142,9 @@ namespace FaceServerManager.Tests
                 else if (f.Modal && !seen.Contains(f) && OnDialog != null)
                 {
                     seen.Add(f);
-                    OnDialog(f);
+                    // Posted, so that this timer keeps answering the boxes the dialog opens.
+                    var handler = OnDialog;
+                    f.BeginInvoke((MethodInvoker)(() => handler(f)));
                 }
             }
         }
