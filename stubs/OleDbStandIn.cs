@@ -116,7 +116,15 @@ namespace System.Data.OleDb
             foreach (var p in Parameters)
             {
                 // A float is Access's Single: keep its 7 digits rather than the float-to-double noise.
-                cmd.Parameters.Add(new SQLiteParameter { Value = p.Value is float ? (double)(decimal)(float)p.Value : p.Value });
+                object value = p.Value is float ? (double)(decimal)(float)p.Value : p.Value;
+                // Access keeps a date and time given as text as a date: store it in sortable form.
+                string text = value as string;
+                DateTime date;
+                if (text != null && text.Contains(":") && (text.Contains("/") || text.Contains("-")) && DateTime.TryParse(text, out date))
+                {
+                    value = date.ToString("yyyy-MM-dd HH:mm:ss");
+                }
+                cmd.Parameters.Add(new SQLiteParameter { Value = value });
             }
             return cmd;
         }
