@@ -1,6 +1,9 @@
 using System;
+using System.Data.SQLite;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -53,6 +56,54 @@ namespace FaceServerManager.Tests
             var answer = JObject.Parse(TestApp.Http("registerDevice?sn=T-START"));
             Assert.Equal("K1", (string)answer["_data"]["encryptKey"]);
             Assert.Empty(TestApp.Boxes);
+        }
+
+        /// <summary>
+        /// The program started as the README starts it, in a folder of its own with no data file:
+        /// the first start copies Initialdb, upgrades it and answers the terminals. It listens on
+        /// another loopback address, set in its own config, as the test run holds 127.0.0.1.
+        /// </summary>
+        [Fact]
+        public void FirstStartCopiesAndUpgradesTheDataFileAndServesTheTerminals()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fsm-tests", Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*", SearchOption.AllDirectories))
+            {
+                string target = dir + file.Substring(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/').Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            string config = Path.Combine(dir, "FaceServerManager.exe.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("\"127.0.0.1\"", "\"127.0.0.2\""));
+
+            var program = Process.Start(new ProcessStartInfo("mono", "FaceServerManager.exe") { WorkingDirectory = dir, UseShellExecute = false });
+            try
+            {
+                string answer = null;
+                for (int i = 0; i < 120 && answer == null; i++)
+                {
+                    try
+                    {
+                        answer = new WebClient().DownloadString("http://127.0.0.2:30000/registerDevice?sn=NOSUCH");
+                    }
+                    catch (WebException)
+                    {
+                        System.Threading.Thread.Sleep(500);
+                    }
+                }
+                Assert.Equal(2, (int)JObject.Parse(answer)["_code"]);
+                using (var db = new SQLiteConnection("Data Source=" + Path.Combine(dir, "FaceData.accdb")))
+                {
+                    db.Open();
+                    var cmd = new SQLiteCommand("select count(*) from sqlite_master where name in ('InterfaceAcceptTabel', 'TimeTable', 'TableColumnsStatus')", db);
+                    Assert.Equal(3L, cmd.ExecuteScalar());
+                }
+            }
+            finally
+            {
+                program.Kill();
+                program.WaitForExit();
+            }
         }
     }
 }
