@@ -103,6 +103,7 @@ namespace FaceServerManager.Tests
             {
                 program.Kill();
                 program.WaitForExit();
+                Directory.Delete(dir, true);
             }
         }
     }
