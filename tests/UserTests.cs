@@ -6,8 +6,11 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -57,10 +60,10 @@ namespace FaceServerManager.Tests
         }
 
         /// <summary>A user row and, if asked, its master photo in facedata.</summary>
-        static void User(int id, string name, int group, bool photo = true)
+        static void User(int id, string name, int group, bool photo = true, int sex = 0)
         {
             string err;
-            users.AddUser(new UserInfo { UserID = id, UserName = name, IsBan = "0", GroupID = group, IdentityID = "", Sex = 0, EmployeeNumber = "" }, out err);
+            users.AddUser(new UserInfo { UserID = id, UserName = name, IsBan = "0", GroupID = group, IdentityID = "", Sex = sex, EmployeeNumber = "" }, out err);
             if (photo)
             {
                 Jpeg(Path.Combine(FaceData, id + ".jpg"), 100, 120);
@@ -132,8 +135,7 @@ namespace FaceServerManager.Tests
 
         /// <summary>
         /// Ticks rows from..to of the current page as the screen's hint says: click one row, then
-        /// Shift on another. (A single tick throws on Mono: its handler looks up
-        /// Columns["dgv_select"], and Mono's column lookup by name is case-sensitive.)
+        /// Shift on another.
         /// </summary>
         static void Range(FormUserManagement screen, int from, int to)
         {
@@ -145,6 +147,17 @@ namespace FaceServerManager.Tests
                 TestApp.Call(screen, "dgvUser_MouseClick", grid, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 grid.CurrentCell = grid.Rows[to].Cells["dgv_UserName"];
                 TestApp.Call(screen, "dgvUser_KeyUp", grid, new KeyEventArgs(Keys.ShiftKey));
+            });
+        }
+
+        /// <summary>Clicks a row's check box: the grid toggles it, then raises CellContentClick.</summary>
+        static void Tick(FormUserManagement screen, int row)
+        {
+            TestApp.Ui(() =>
+            {
+                var grid = Grid(screen);
+                grid.CurrentCell = grid.Rows[row].Cells["dgv_Select"];
+                TestApp.Call(grid, "OnCellContentClick", new DataGridViewCellEventArgs(grid.CurrentCell.ColumnIndex, row));
             });
         }
 
@@ -160,6 +173,30 @@ namespace FaceServerManager.Tests
             return commands.SelectComTable(devId, "", "", 0);
         }
 
+        /// <summary>A workbook with the import's columns and one user's row.</summary>
+        static void Workbook(IWorkbook book, string path, params object[] user)
+        {
+            var sheet = book.CreateSheet("Sheet1");
+            string[] names = { "UserID", "UserName", "GroupID", "EmployeeNumber", "Sex", "IdentityID" };
+            for (int c = 0; c < names.Length; c++)
+            {
+                (sheet.GetRow(0) ?? sheet.CreateRow(0)).CreateCell(c).SetCellValue(names[c]);
+                var cell = (sheet.GetRow(1) ?? sheet.CreateRow(1)).CreateCell(c);
+                if (user[c] is int n)
+                {
+                    cell.SetCellValue(n);
+                }
+                else
+                {
+                    cell.SetCellValue((string)user[c]);
+                }
+            }
+            using (var fs = File.Create(path))
+            {
+                book.Write(fs);
+            }
+        }
+
         /// <summary>Rows a query finds in the current data file.</summary>
         static int Count(string sql)
         {
@@ -173,9 +210,7 @@ namespace FaceServerManager.Tests
         }
 
         /// <summary>
-        /// Answers dialogs with the action, run from a timer of its own: Mono does not fire
-        /// TestApp's timer again while its handler runs, so a message box opened from inside
-        /// OnDialog would never be answered. An error closes the dialog and fails the test after
+        /// Answers dialogs with the action. An error cancels the dialog and fails the test after
         /// the handler returns (see Run).
         /// </summary>
         static void Dialogs(Action<Form> answer)
@@ -183,9 +218,15 @@ namespace FaceServerManager.Tests
             dialogError = null;
             TestApp.OnDialog = f =>
             {
-                When(f, () => true, () => answer(f));
-                // A dialog that stays open (e.g. a refused save) fails the test instead of hanging it.
-                When(f, () => f.IsDisposed || !f.Visible, () => { });
+                try
+                {
+                    answer(f);
+                }
+                catch (Exception ex)
+                {
+                    dialogError = ex;
+                    f.DialogResult = DialogResult.Cancel;
+                }
             };
         }
 
@@ -193,16 +234,28 @@ namespace FaceServerManager.Tests
         static void Run(FormUserManagement screen, string handler)
         {
             TestApp.Ui(() => TestApp.Click(screen, handler));
-            if (dialogError != null)
+            var error = dialogError;
+            dialogError = null;
+            if (error != null)
             {
-                throw new Exception("dialog: " + dialogError.Message + " / boxes: " + string.Join(" | ", TestApp.Boxes), dialogError);
+                throw new Exception("dialog: " + error.Message + " / boxes: " + string.Join(" | ", TestApp.Boxes), error);
+            }
+        }
+
+        /// <summary>Clicks AlterUser's Save; a refused save fails the test instead of leaving the form open.</summary>
+        static void Save(Form f)
+        {
+            TestApp.Click(f, "btnSave_Click");
+            if (f.DialogResult != DialogResult.OK)
+            {
+                throw new Exception("save refused");
             }
         }
 
         /// <summary>
         /// Mono shows a file or folder chooser as a modal CommonDialog+DialogForm whose "owner" is
         /// the dialog object. A folder is chosen by setting SelectedPath and accepting; a file by
-        /// typing its name and clicking Open on the dialog's own thread.
+        /// going to it and clicking Open.
         /// </summary>
         static void Choose(Form f, string path)
         {
@@ -214,43 +267,11 @@ namespace FaceServerManager.Tests
                 f.DialogResult = DialogResult.OK;
                 return;
             }
-            f.BeginInvoke((MethodInvoker)(() =>
-            {
-                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(owner)).Text = path;
-                typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(owner, new object[] { null, EventArgs.Empty });
-            }));
-        }
-
-        /// <summary>Runs act on the UI thread once ready() holds; gives up on the dialog after 20 s.</summary>
-        static void When(Form dialog, Func<bool> ready, Action act)
-        {
-            var timer = new Timer { Interval = 50 };
-            var deadline = DateTime.Now.AddSeconds(20);
-            timer.Tick += (s, e) =>
-            {
-                bool ok = ready();
-                if (!ok && DateTime.Now < deadline)
-                {
-                    return;
-                }
-                timer.Stop();
-                timer.Dispose();
-                try
-                {
-                    if (!ok)
-                    {
-                        throw new TimeoutException("dialog not ready");
-                    }
-                    act();
-                }
-                catch (Exception ex)
-                {
-                    dialogError = ex;
-                    dialog.DialogResult = DialogResult.Cancel;
-                }
-            };
-            timer.Start();
+            // The file's folder is opened first: Open refuses a file while the chooser shows a
+            // folder that does not exist (such as a remembered Desktop).
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(FileDialog).GetMethod("SetFileAndDirectory", flags).Invoke(owner, new object[] { path });
+            typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(owner, new object[] { null, EventArgs.Empty });
         }
 
         /// <summary>
@@ -269,8 +290,13 @@ namespace FaceServerManager.Tests
                     TestApp.Get<TextBox>(f, "txtIdentityID").Text = "ID-" + name;
                     TestApp.Get<ComboBox>(f, "cbxSex").SelectedValue = "1";
                     TestApp.Click(f, "btnGetPhoto_Click");
+                    // The file is chosen on a thread of its own; wait for its photo.
                     var pic = TestApp.Get<PictureBox>(f, "picFacePhoto");
-                    When(f, () => pic.Image != null, () => TestApp.Click(f, "btnSave_Click"));
+                    for (var end = DateTime.Now.AddSeconds(20); pic.Image == null && DateTime.Now < end; Thread.Sleep(20))
+                    {
+                        Application.DoEvents();
+                    }
+                    Save(f);
                 }
                 else
                 {
@@ -382,18 +408,16 @@ namespace FaceServerManager.Tests
             TestApp.FreshDb();
             int g = Group("GA"), g2 = Group("GB");
             int d = Device("U-D1");
-            User(3, "Carl", g);
+            User(3, "Carl", g, sex: 1);
             byte[] before = File.ReadAllBytes(Path.Combine(FaceData, "3.jpg"));
             var screen = Open();
 
             Dialogs(f =>
             {
+                // The stored gender must come preselected: it is not picked again.
                 TestApp.Get<TextBox>(f, "tbxUserName").Text = "Carla";
-                // Mono does not preselect the stored gender (it matches the int against the
-                // list's string values), so it is picked again.
-                TestApp.Get<ComboBox>(f, "cbxSex").SelectedValue = "0";
                 TestApp.Get<ComboBox>(f, "cbxUserGroup").SelectedValue = g2;
-                TestApp.Click(f, "btnSave_Click");
+                Save(f);
             });
             TestApp.Ui(() => Pick(screen, 3));
             Run(screen, "tsmiAlterInfo_Click");
@@ -401,10 +425,11 @@ namespace FaceServerManager.Tests
             var row = users.SelectUserTable("", 3, 0).Rows.Cast<DataRow>().Single();
             Assert.Equal("Carla", row["UserName"]);
             Assert.Equal(g2, Convert.ToInt32(row["GroupID"]));
+            Assert.Equal("1", row["Sex"].ToString());
             Assert.Equal(before, File.ReadAllBytes(Path.Combine(FaceData, "3.jpg")));
             Assert.Equal("0", users.SelectPicSendState(d, "", 3, "").Rows.Cast<DataRow>().Single()["IsSend"].ToString());
             Assert.Equal(3, Convert.ToInt32(Commands(d).Rows.Cast<DataRow>().Single()["UserID"]));
-            Assert.Equal(new[] { "3^Carla^^0^GB" }, Lines("U-D1"));
+            Assert.Equal(new[] { "3^Carla^^1^GB" }, Lines("U-D1"));
         }
 
         [Fact]
@@ -460,7 +485,7 @@ namespace FaceServerManager.Tests
                 TestApp.Get<TextBox>(f, "tbxUserName").Text = "Cam";
                 TestApp.Click(f, "btnOpenCamera_Click");
                 TestApp.Click(f, "btnTakeShot_Click");
-                TestApp.Click(f, "btnSave_Click");
+                Save(f);
             });
             Run(screen, "btnAddUser_Click");
 
@@ -483,7 +508,6 @@ namespace FaceServerManager.Tests
             File.Copy(Path.Combine(FaceData, "5.jpg"), Staged("U-D1", "5.jpg"));
             var screen = Open();
 
-            TestApp.BoxAnswer = DialogResult.OK;
             TestApp.Ui(() => Pick(screen, 5));
             Run(screen, "tsmiBanPower_Click");
 
@@ -507,7 +531,6 @@ namespace FaceServerManager.Tests
             users.BanUser(5, "1", out err);
             var screen = Open();
 
-            TestApp.BoxAnswer = DialogResult.OK;
             TestApp.Ui(() => Pick(screen, 5));
             Run(screen, "tsmiReleasePower_Click");
 
@@ -546,7 +569,7 @@ namespace FaceServerManager.Tests
         }
 
         [Fact]
-        public void SelectUsersByShiftRangeAndAllAcrossPages()
+        public void SelectUsersByTickShiftRangeAndAllAcrossPages()
         {
             TestApp.FreshDb();
             int g = Group("GA");
@@ -560,7 +583,7 @@ namespace FaceServerManager.Tests
 
             Range(screen, 1, 0);
             Run(screen, "btnNextPage_Click");
-            Range(screen, 1, 1);
+            Tick(screen, 1);
             Assert.Equal(new[] { 1, 2, 4 }, Ticked(screen));
             // The ticks live in the full result, so they come back with their page.
             Run(screen, "btnTopPage_Click");
@@ -586,7 +609,6 @@ namespace FaceServerManager.Tests
             var screen = Open();
             Range(screen, 1, 2);
 
-            TestApp.BoxAnswer = DialogResult.OK;
             Dialogs(f =>
             {
                 ((FormDevicesChoose)f).treeView1.Nodes["U-D1"].Checked = true;
@@ -622,7 +644,6 @@ namespace FaceServerManager.Tests
             var screen = Open();
             Range(screen, 0, 1);
 
-            TestApp.BoxAnswer = DialogResult.OK;
             Run(screen, "btnBatchDel_Click");
 
             Assert.Equal(new[] { 3 }, Shown(screen));
@@ -650,34 +671,9 @@ namespace FaceServerManager.Tests
             string root = Temp();
             string folder = Path.Combine(root, "UserInfo");
             Directory.CreateDirectory(folder);
-            var book = new HSSFWorkbook();
-            var sheet = book.CreateSheet("Sheet1");
-            object[][] rows =
-            {
-                new object[] { "UserID", "UserName", "GroupID", "EmployeeNumber", "Sex", "IdentityID" },
-                new object[] { 1, "Ann", g, "E1", "MAN", "ID1" },
-                new object[] { 2, "Bob", g, "E2", "女", "ID2" },
-            };
-            for (int r = 0; r < rows.Length; r++)
-            {
-                var row = sheet.CreateRow(r);
-                for (int c = 0; c < rows[r].Length; c++)
-                {
-                    var cell = row.CreateCell(c);
-                    if (rows[r][c] is int n)
-                    {
-                        cell.SetCellValue(n);
-                    }
-                    else
-                    {
-                        cell.SetCellValue((string)rows[r][c]);
-                    }
-                }
-            }
-            using (var fs = File.Create(Path.Combine(folder, "users.xls")))
-            {
-                book.Write(fs);
-            }
+            // Both workbook formats are read: Ann comes from an .xls, Bob from an .xlsx.
+            Workbook(new HSSFWorkbook(), Path.Combine(folder, "a.xls"), 1, "Ann", g, "E1", "MAN", "ID1");
+            Workbook(new XSSFWorkbook(), Path.Combine(folder, "b.xlsx"), 2, "Bob", g, "E2", "女", "ID2");
             Jpeg(Path.Combine(folder, "1.jpg"), 800, 600);
             Jpeg(Path.Combine(folder, "2.jpg"), 200, 200);
             var screen = Open();
@@ -697,7 +693,7 @@ namespace FaceServerManager.Tests
             bool jpeg;
             Assert.Equal(new Size(640, 480), ImageSize(Path.Combine(FaceData, "1.jpg"), out jpeg));
             Assert.Equal(2, users.SelectPicSendState(d, "", 0, "0").Rows.Count);
-            Assert.Equal(new[] { "1^Ann^ID1^0^Staff", "2^Bob^ID2^1^Staff" }, Lines("U-D1"));
+            Assert.Equal(new[] { "1^Ann^ID1^0^Staff", "2^Bob^ID2^1^Staff" }, Lines("U-D1").OrderBy(l => l));
             Assert.Equal(new[] { 1, 2 }, Shown(screen));
         }
 
@@ -770,7 +766,6 @@ namespace FaceServerManager.Tests
                 Assert.Equal(new[] { "2^Bob^^0^GA", "3^Eve^ID-Eve^1^GA" }, Lines("U-OFF"));
                 Assert.True(File.Exists(Staged("U-OFF", "3.jpg")));
 
-                TestApp.BoxAnswer = DialogResult.OK;
                 TestApp.Ui(() => Pick(screen, 3));
                 Run(screen, "tsmiBanPower_Click");
                 Assert.Equal(new[] { "2^Bob^^0^GA" }, Lines("U-OFF"));
