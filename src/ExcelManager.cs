@@ -404,7 +404,7 @@ namespace FaceServerManager
                                 ICell cell = row1.CreateCell(rowindex);
                                 // A bitmap cell is recognised only by its ToString text. The image
                                 // itself is reloaded from disk rather than taken from the grid.
-                                if (dgv.Rows[i].Cells[j].Value.ToString() == "System.Drawing.Bitmap")
+                                if (dgv.Columns[j] is DataGridViewImageColumn)
                                 {
                                     // The expected layout is StartupPath\Record\<SN>\<picture
                                     // value>.jpg. When the file is missing, the cell stays empty,
@@ -464,13 +464,13 @@ namespace FaceServerManager
                             j++;
                         }
                         //加入考勤状态
-                        if (AttendanceModel && dgv.Columns.Contains("dgv_recordtime"))
+                        if (AttendanceModel && dgv.Columns.Contains("dgv_RecordTime"))
                         {
                             // The record time is cut down to hours and minutes and parsed back, so
                             // it carries the current date and no seconds. The comparisons below
                             // only place it correctly when the four bounds carry that same date.
                             // For example, a record at 08:30:45 on any day becomes 08:30 today.
-                            DateTime recordtime = Convert.ToDateTime(Convert.ToDateTime(dgv.Rows[i].Cells["dgv_recordtime"].Value).ToShortTimeString());
+                            DateTime recordtime = Convert.ToDateTime(Convert.ToDateTime(dgv.Rows[i].Cells["dgv_RecordTime"].Value).ToShortTimeString());
                             ICell cell = row1.CreateCell(rowindex);
                             ICell cell2 = row1.CreateCell(rowindex + 1);
 
