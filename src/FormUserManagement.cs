@@ -66,7 +66,7 @@ namespace FaceServerManager
             int pgroupid = Convert.ToInt32(cbxUserGroup.SelectedValue);
             DataTable dt = userManager.SelectUserTable(userName,userid,pgroupid);
             //添加是否选中的列
-            DataColumn select = new DataColumn("select", typeof(string));
+            DataColumn select = new DataColumn("select", typeof(bool));
             select.DefaultValue = "False";
             dt.Columns.Add(select);
 
@@ -794,8 +794,7 @@ namespace FaceServerManager
                     }
                     if (Directory.Exists(foldPath))
                     {
-                        // On Windows a three-letter extension pattern also matches longer
-                        // extensions, so "*.xls" picks up .xlsx workbooks as well.
+                        // "*.xls*" picks up both .xls and .xlsx workbooks.
                         string[] files = Directory.GetFiles(foldPath, "*.xls*");
                         if (files.Count() <= 0)
                         {
@@ -1420,9 +1419,8 @@ namespace FaceServerManager
 
         private void btnBatchReDo_Click(object sender, EventArgs e)
         {
-            // DataTable expressions compare strings without regard to case unless CaseSensitive is
-            // set. So 'true' matches the "True" strings written by the checkbox and the select-all
-            // code.
+            // The select column holds booleans, so the literal 'true' is read as one and matches
+            // the rows ticked by the checkbox and the select-all code.
             var rows = recorddtSource.Select("select ='true'");
             var rowcount = rows.Count();
             if (rowcount <= 0)
@@ -1461,8 +1459,7 @@ namespace FaceServerManager
             //每一行就是主表中的一条人员记录
             foreach (DataRow drpower in recorddtSource.Rows)
             {
-                // This check is exact. Selection values must stay the strings "True" and "False"
-                // that bool.ToString and the checkbox produce.
+                // This check is exact: a ticked row's boolean reads "True" as bool.ToString gives it.
                 if (drpower["select"] == null || drpower["select"].ToString() != "True")
                 {
                     continue;

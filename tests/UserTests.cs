@@ -161,6 +161,20 @@ namespace FaceServerManager.Tests
             });
         }
 
+        /// <summary>The ticks the grid draws on the current page (the cells' formatted values).</summary>
+        static List<bool> Drawn(FormUserManagement screen)
+        {
+            var drawn = new List<bool>();
+            TestApp.Ui(() =>
+            {
+                foreach (DataGridViewRow row in Grid(screen).Rows)
+                {
+                    drawn.Add(true.Equals(row.Cells["dgv_Select"].FormattedValue));
+                }
+            });
+            return drawn;
+        }
+
         /// <summary>UserIDs ticked in the screen's full result (what the batch buttons read).</summary>
         static List<int> Ticked(FormUserManagement screen)
         {
@@ -582,19 +596,23 @@ namespace FaceServerManager.Tests
             Run(screen, "btnSearch_Click");
 
             Range(screen, 1, 0);
+            Assert.Equal(new[] { true, true }, Drawn(screen));
             Run(screen, "btnNextPage_Click");
             Tick(screen, 1);
+            // The tick stays drawn when another row is clicked.
+            TestApp.Ui(() => Grid(screen).CurrentCell = Grid(screen).Rows[0].Cells["dgv_UserName"]);
+            Assert.Equal(new[] { false, true }, Drawn(screen));
             Assert.Equal(new[] { 1, 2, 4 }, Ticked(screen));
             // The ticks live in the full result, so they come back with their page.
             Run(screen, "btnTopPage_Click");
-            string first = null;
-            TestApp.Ui(() => first = Grid(screen).Rows[0].Cells["dgv_Select"].Value.ToString());
-            Assert.Equal("True", first);
+            Assert.Equal(new[] { true, true }, Drawn(screen));
 
             TestApp.Ui(() => TestApp.Get<CheckBox>(screen, "cbxCheckAll").Checked = true);
             Assert.Equal(new[] { 1, 2, 3, 4 }, Ticked(screen));
+            Assert.Equal(new[] { true, true }, Drawn(screen));
             TestApp.Ui(() => TestApp.Get<CheckBox>(screen, "cbxCheckAll").Checked = false);
             Assert.Empty(Ticked(screen));
+            Assert.Equal(new[] { false, false }, Drawn(screen));
         }
 
         [Fact]
