@@ -1598,6 +1598,7 @@ namespace FaceServerManager
             if (File.Exists(picpath))
             {
                 string recordFaceFolder = Application.StartupPath + "\\facedata";
+                Directory.CreateDirectory(recordFaceFolder);
                 File.Copy(picpath, recordFaceFolder + "\\" + "temp.jpg", true);
                 altUser.hasPicture = true;
             }

@@ -533,8 +533,8 @@ namespace FaceServerManager.Tests
             Group("Staff");
             Record(dev, 101, 0, Day.AddHours(9), 36.5f);
             byte[] photo = Photo("R-1", 101);
-            // The face folder exists once the program has saved any user.
-            Directory.CreateDirectory(Path.Combine(TestApp.Dir, "facedata"));
+            // A fresh install: no user saved yet, so no face folder.
+            Assert.False(Directory.Exists(Path.Combine(TestApp.Dir, "facedata")));
             var form = OpenRecords();
             Search(form);
             SelectRow(form, 0);
