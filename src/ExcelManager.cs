@@ -402,7 +402,7 @@ namespace FaceServerManager
                                 if (!printPic && dgv.Columns[j].Name == "dgv_PicPath") { j++; continue; }
 
                                 ICell cell = row1.CreateCell(rowindex);
-                                // A bitmap cell is recognised only by its ToString text. The image
+                                // A photo cell is recognised by its column's type. The image
                                 // itself is reloaded from disk rather than taken from the grid.
                                 if (dgv.Columns[j] is DataGridViewImageColumn)
                                 {
