@@ -254,6 +254,7 @@ namespace FaceServerManager
                     }
                     catch (Exception ex)
                     {
+                        RequestContext.Response.Abort();
                     }
                 }));
                 processrequestThread.Start(requestContext);//请求时异步进行处理
@@ -794,7 +795,8 @@ namespace FaceServerManager
                                     string errmes2 = "";
                                     if (!recordmanger.AddRecord(RecordInfo, out errmes2))
                                     {
-                                        //记录存储错误
+                                        //记录存储错误：不回复 ok，设备保留这些记录
+                                        throw new Exception(errmes2);
                                     }
 
                                     senddata = JsonConvert.SerializeObject(new
@@ -968,7 +970,7 @@ namespace FaceServerManager
         private string GetParamSrc(Dictionary<string, string> paramsMap)
         {
             //按照值的字符序排序，并以值作为新集合的键
-            Dictionary<string, string> vDic = paramsMap.OrderBy(x => x.Value, new ComparerString()).ToDictionary(x => x.Value, y => y.Key);
+            List<KeyValuePair<string, string>> vDic = paramsMap.OrderBy(x => x.Value, new ComparerString()).Select(x => new KeyValuePair<string, string>(x.Value, x.Key)).ToList();
 
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, string> pair in vDic)
@@ -1057,9 +1059,10 @@ namespace FaceServerManager
                 fs.Close();
                 fs.Dispose();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                MessageBox.Show(ex.Message);
+                //在请求线程中：不弹框，交给接口返回错误
+                throw;
             }
         }
 

@@ -228,6 +228,11 @@ namespace FaceServerManager.Tests
             Assert.Equal("1", record["Temperature_state"].ToString());
             Assert.Equal(photo, File.ReadAllBytes(Path.Combine(TestApp.Dir, "Record", "T-LOG", "1001.jpg")));
             Assert.Equal(3, Convert.ToInt32(DeviceRow("T-LOG")["UnuploadedRecords"]));
+
+            // A record that cannot be stored is not acknowledged, so the terminal keeps it.
+            new DataBaseManager().UpdateBasebySql("create trigger NoRecord before insert on RecordLog begin select raise(abort, 'full'); end");
+            body = Json(new[] { new { record_id = 1002, pin = "5", time = "20240102030406", temperature = 36.5 } });
+            Assert.NotEqual(0, (int)Call("attLog", "T-LOG", "K40", body)["_code"]);
         }
 
         [Fact]
