@@ -31,9 +31,8 @@ namespace FaceServerManager
             return ExecuteNonQuery(sqlText, paras, CommandType.Text);
         }
         /// <summary>
-        /// Returns the affected row count. Any exception during execution is caught inside and 0 is
-        /// returned, so callers cannot tell a failure apart from a statement that matched no rows.
-        /// An exception from Open is not caught.
+        /// Returns the affected row count. An exception during execution reaches the caller after
+        /// the connection is closed, so a failure is not taken for a statement that matched no rows.
         /// </summary>
         public static int ExecuteNonQuery(String sqlText, OleDbParameter[] pas, CommandType cmdtype = CommandType.Text)
         {
@@ -57,6 +56,7 @@ namespace FaceServerManager
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     finally
                     {
@@ -184,7 +184,7 @@ namespace FaceServerManager
             return GetObjectByProc(ProcName, null);
         }
 
-        public static object GetObjectByProc(string ProcName, SqlParameter[] paras)
+        public static object GetObjectByProc(string ProcName, OleDbParameter[] paras)
         {
             return GetObject(ProcName, paras, CommandType.StoredProcedure);
         }
@@ -194,21 +194,20 @@ namespace FaceServerManager
             return GetObject(strSQL, null);
         }
 
-        public static object GetObject(string strSQL, SqlParameter[] paras)
+        public static object GetObject(string strSQL, OleDbParameter[] paras)
         {
             return GetObject(strSQL, paras, CommandType.Text);
         }
 
         /// <summary>
-        /// Uses SqlClient with the shared connString, so it needs a connection string in SQL Server
-        /// format rather than OleDb format. No result gives null, as with ExcuteScalarSQL.
+        /// Uses OleDb with the shared connString. No result gives null, as with ExcuteScalarSQL.
         /// </summary>
-        public static object GetObject(string strSQL, SqlParameter[] paras, CommandType cmdtype)
+        public static object GetObject(string strSQL, OleDbParameter[] paras, CommandType cmdtype)
         {
             Object result = null;
-            using (SqlConnection conn = new SqlConnection(connString))
+            using (OleDbConnection conn = new OleDbConnection(connString))
             {
-                SqlCommand cmd = new SqlCommand(strSQL, conn);
+                OleDbCommand cmd = new OleDbCommand(strSQL, conn);
                 cmd.CommandType = cmdtype;
                 if (paras != null)
                 {
@@ -257,7 +256,15 @@ namespace FaceServerManager
                 cmd.Parameters.AddRange(paras);
             }
             conn.Open();
-            result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch (Exception)
+            {
+                conn.Close();
+                throw;
+            }
             return result;
         }
 

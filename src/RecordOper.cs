@@ -83,7 +83,7 @@ namespace FaceServerManager
             // temperup is the lower bound and temperdown the upper. BETWEEN includes both ends, so
             // the default range from -1 to 1000 keeps records saved with -1. Rows with no
             // temperature value are always dropped.
-            sql = sql + string.Format(" and a.Temperature between {0} and {1}", temperup, temperdown);
+            sql = sql + string.Format(System.Globalization.CultureInfo.InvariantCulture, " and a.Temperature between {0} and {1}", temperup, temperdown);
             sql = sql + " order by RecordTime desc";
 
             DataTable dt = null;

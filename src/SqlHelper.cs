@@ -42,6 +42,7 @@ namespace FaceServerManager
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     finally
                     {

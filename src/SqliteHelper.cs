@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Configuration;
 using System.Data.SQLite;
@@ -54,9 +55,9 @@ namespace FaceServerManager
                 SQLiteCommand cmd = new SQLiteCommand(sql, conn);
                 //执行查询操作并返回查询结果第一行第一列的值
                 object result = cmd.ExecuteScalar();
-                // A query returning no row gives null here, and ToString then throws. The first
-                // value must also parse as an int.
-                return int.Parse(result.ToString());
+                // A query returning no row or a null value gives 0. The first value must parse as
+                // an int.
+                return result == null || result == DBNull.Value ? 0 : int.Parse(result.ToString());
             }
         }
         /// <summary>
@@ -70,8 +71,16 @@ namespace FaceServerManager
             SQLiteCommand cmd = new SQLiteCommand(sql, conn);
             // CloseConnection ties the connection to the reader. The caller owns the reader and
             // must close it, or the connection stays open.
-            SQLiteDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return reader;
+            try
+            {
+                SQLiteDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return reader;
+            }
+            catch (Exception)
+            {
+                conn.Close();
+                throw;
+            }
         }
 
         public static DataSet ExecDataSet(string sql)

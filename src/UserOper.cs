@@ -158,7 +158,7 @@ namespace FaceServerManager
        public int GetSUIDByName(string Name)
        {
            GetSqlConnectionString();
-           string strsql = string.Format("select [UserID] from [UserInfo] where Name=@Name");
+           string strsql = string.Format("select [UserID] from [UserInfo] where UserName=@Name");
            int MaxId = 0;
            if (UseingDB == 0)
            {
@@ -313,13 +313,13 @@ namespace FaceServerManager
            else
            {
                SqlParameter[] p ={
-                    new SqlParameter("@UserID",Stateinfo.UserID),
+                    new SqlParameter("@DevID",Stateinfo.DevID),
                     new SqlParameter("@UserID",Stateinfo.UserID),
                     new SqlParameter("@IsSend",Stateinfo.IsSend)
                                        };
 
                SqlHelper.ExecuteNonQuery(strsql, p);
-               int iD1 = Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql1, p));
+               int iD1 = Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql1));
                return iD1;
            }
 
@@ -479,7 +479,7 @@ namespace FaceServerManager
                }
                else
                {
-                   SqlParameter p2 = new SqlParameter("@UserID", UserID);
+                   SqlParameter p2 = new SqlParameter("@DevID", DevID);
                    myparameterlist.Add(p2);
                }
                

@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -244,6 +245,19 @@ namespace FaceServerManager.Tests
                 TestApp.Get<NumericUpDown>(form, "nudTemperatureDown").Value = 37;
             });
             Assert.Equal("Alice", Search(form).Single()["dgv_UserName"]);
+
+            // A fractional bound where the culture writes a decimal comma.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                TestApp.Ui(() => TestApp.Get<NumericUpDown>(form, "nudTemperatureDown").Value = 38.5m);
+                Assert.Equal(new[] { "Bob", "Alice" }, Search(form).Select(r => r["dgv_UserName"]));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
 
         [Fact]
