@@ -23,7 +23,7 @@ namespace FaceServerManager
         }
 
         /// <summary>
-        /// Returns the affected row count; an error while executing gives 0, as in AccessHelper.
+        /// Returns the affected row count; an error while executing reaches the caller, as in AccessHelper.
         /// </summary>
         public static int ExecuteNonQuery(String sqlText, SqlParameter[] pas)
         {
