@@ -51,9 +51,9 @@ namespace FaceServerManager
                     // ToString. Every value is trimmed before it is written.
                     string str = dt.Rows[i][j] == null ? string.Empty : dt.Rows[i][j].ToString().Trim();
                    
-                    // Only values that contain a comma get quoted and have their inner quotes
-                    // doubled. A value with a quote or a newline but no comma is written raw.
-                    if (str.IndexOf(',') != -1)
+                    // Values that contain a comma, a quote or a line break get quoted and have their
+                    // inner quotes doubled.
+                    if (str.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) != -1)
                     {
                         str = "\"" + str.Replace("\"", "\"\"") + "\"";
                     }
@@ -92,9 +92,8 @@ namespace FaceServerManager
                 }
             }
            
-            // This drops the trailing tab. If no column is visible, the string is empty and
-            // Substring throws.
-            strHeaderText = strHeaderText.Substring(0, strHeaderText.Length - 1);
+            // This drops the trailing tab. If no column is visible, the string stays empty.
+            strHeaderText = strHeaderText.Substring(0, Math.Max(0, strHeaderText.Length - 1));
             sw.WriteLine(strHeaderText);
             sw.Flush();            
 

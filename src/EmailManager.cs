@@ -8,7 +8,7 @@ namespace FaceServerManager
 {
     /// <summary>
     /// Builds one message in the constructor. AddAttachments then adds files and Send delivers it
-    /// synchronously. Failures are only written to the console.
+    /// synchronously. Failures are written to the console and thrown on to the caller.
     /// </summary>
     class EmailManager
     {
@@ -64,14 +64,19 @@ namespace FaceServerManager
                 object userState = mMailMessage;
                 try
                 {
-                    // SendAsync returns before delivery, so the success box shows even if the send
-                    // later fails. Only errors raised at call time reach the catch.
-                    client.SendAsync(mMailMessage, userState);
+                    // Send blocks until the server accepts or rejects the message, so a failed
+                    // send reaches the catch instead of the success box.
+                    client.Send(mMailMessage);
                     MessageBox.Show("发送成功");
                 }
                 catch (SmtpException ex)
                 {
                     MessageBox.Show(ex.Message, "发送邮件出错");
+                }
+                finally
+                {
+                    client.Dispose();
+                    mMailMessage.Dispose();
                 }
         }
 
@@ -84,8 +89,7 @@ namespace FaceServerManager
             string server, string toMail, string fromMail, string subject, string emailBody,
             string username, string password, string port, bool sslEnable, bool pwdCheckEnable)
         {
-            // Any failure, such as a bad address or a non-numeric port, is swallowed. The fields
-            // set after that point keep their default values, so Send may then fail or use port 0.
+            // Any failure, such as a bad address or a non-numeric port, is thrown on to the caller.
             try
             {
                 mMailMessage = new MailMessage();
@@ -111,6 +115,7 @@ namespace FaceServerManager
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
         }
 
@@ -122,13 +127,13 @@ namespace FaceServerManager
         {
             try
             {
-                // Paths are separated by semicolons. An empty entry, such as one from a trailing
-                // ';', makes the Attachment constructor throw.
-                string[] path = attachmentsPath.Split(';');
+                // Paths are separated by semicolons. Empty entries, such as one from a trailing
+                // ';', are skipped.
+                string[] path = attachmentsPath.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 Attachment data;
                 System.Net.Mime.ContentDisposition disposition;
-                // The loop stops at the first path that fails. Attachments added before it stay on
-                // the message.
+                // The loop stops at the first path that fails, such as a missing file, and the
+                // failure is thrown on to the caller. Attachments added before it stay on the message.
                 for (int i = 0; i < path.Length; i++)
                 {
                     data = new Attachment(path[i], System.Net.Mime.MediaTypeNames.Application.Octet); //创建附件
@@ -142,6 +147,7 @@ namespace FaceServerManager
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
         }
 
@@ -178,14 +184,21 @@ namespace FaceServerManager
                     }
 
                     mSmtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;    //通过网络发送到Smtp服务器
-                    // This blocks until the server accepts or rejects the message. Errors are only
-                    // written to the console.
+                    // This blocks until the server accepts or rejects the message. Errors are
+                    // written to the console and thrown on to the caller.
                     mSmtpClient.Send(mMailMessage);        //发送邮件
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
+            }
+            finally
+            {
+                // The message and its attachment files are released once the send is over.
+                if (mSmtpClient != null) mSmtpClient.Dispose();
+                if (mMailMessage != null) mMailMessage.Dispose();
             }
         }
     }

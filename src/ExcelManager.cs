@@ -158,9 +158,9 @@ namespace FaceServerManager
         public static void TableToExcel(DataTable dt, string file)
         {
             // Writes every cell as text, whatever the column type, under a header row of column
-            // names. FileMode.Create has already emptied the file when an unsupported extension
-            // makes this return.
-            using (FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write))
+            // names. An existing file is emptied only when the workbook is written, so an
+            // unsupported extension leaves it as it was.
+            using (FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.Write))
             {
                 IWorkbook workbook;
                 string fileExt = Path.GetExtension(file).ToLower();
@@ -193,6 +193,7 @@ namespace FaceServerManager
                 workbook.Write(stream);
                 var buf = stream.ToArray();
                 //保存为Excel文件  
+                fs.SetLength(0);
                 fs.Write(buf, 0, buf.Length);
                 fs.Flush();
             }
@@ -208,7 +209,7 @@ namespace FaceServerManager
 
             // Exports the grid with visible columns only. Columns without a ValueType are skipped
             // in both the header and the data, so cells stay under their headers.
-            using (FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write))
+            using (FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.Write))
             {
                 IWorkbook workbook;
                 string fileExt = Path.GetExtension(file).ToLower();
@@ -250,8 +251,8 @@ namespace FaceServerManager
                                 type = dgv.Columns[j].ValueType.FullName.ToString();
                             }
                             else { j++; continue; }
-                            // A null cell value throws here.
-                            SetCell(workbook, cell, type, dgv.Rows[i].Cells[j].Value.ToString());
+                            // An empty cell, such as one on the blank new-row line, gives empty text.
+                            SetCell(workbook, cell, type, Convert.ToString(dgv.Rows[i].Cells[j].Value));
                             rowindex++;
                         }
                         j++;
@@ -285,6 +286,7 @@ namespace FaceServerManager
                 workbook.Write(stream);
                 var buf = stream.ToArray();
                 //保存为Excel文件  
+                fs.SetLength(0);
                 fs.Write(buf, 0, buf.Length);
                 fs.Flush();
                 fs.Close();
@@ -319,9 +321,9 @@ namespace FaceServerManager
 
             try
             {
-                // FileMode.Create empties an existing file before the extension is checked. An
-                // unsupported extension therefore leaves an empty file and returns without error.
-                using (FileStream fs = new FileStream(file, FileMode.Create, FileAccess.Write))
+                // An existing file is emptied only when the workbook is written. An unsupported
+                // extension therefore leaves it as it was and returns without error.
+                using (FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.Write))
                 {
                     IWorkbook workbook;
                     string fileExt = Path.GetExtension(file).ToLower();
@@ -627,6 +629,7 @@ namespace FaceServerManager
                     workbook.Write(stream);
                     var buf = stream.ToArray();
                     //保存为Excel文件  
+                    fs.SetLength(0);
                     fs.Write(buf, 0, buf.Length);
                     fs.Flush();
                     fs.Close();
