@@ -476,9 +476,8 @@ namespace FaceServerManager
                 string identityID = dr["IdentityID"].ToString();
                 string groupName = dr["GroupName"].ToString();
                 int sex = -1;
-                // When Sex does not parse, TryParse sets sex to 0. The -1 initial value never
-                // survives this call.
-                int.TryParse(dr["Sex"].ToString(), out sex);
+                // When Sex does not parse, it is set back to -1 (unknown).
+                if (!int.TryParse(dr["Sex"].ToString(), out sex)) sex = -1;
 
                 #region 设置发送状态为未发送
                 //设置发送状态为未发送
@@ -499,7 +498,7 @@ namespace FaceServerManager
                 #endregion
 
                 CommandListManager commandListManager = new CommandListManager();
-                if (GlobalHelper.IsOnLineModel)
+                if (GlobalHelper.IsOnLineModel && File.Exists(strDir + "\\" + userID + ".jpg"))
                 {
                     CommandListInfo commandListInfo = new CommandListInfo();
                     long comID = commandListManager.GetMaxComID();
@@ -535,8 +534,8 @@ namespace FaceServerManager
                 string addFilePath = strDir + "\\" + userID + ".jpg";
                 String updateDirectoryPath = addDirectoryPath + "\\" + devSN + "\\";
 
-                // The device folder is only filled for users whose photo exists. The queued
-                // command above does not depend on this check.
+                // The device folder is only filled for users whose photo exists, as the command
+                // above is only queued for them.
                 if (File.Exists(addFilePath))
                 {
                     if (!Directory.Exists(updateDirectoryPath))
@@ -571,7 +570,9 @@ namespace FaceServerManager
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString());
+                        MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString()));
+                        myLoad.CloseForm();
+                        return;
                     }
                     finally
                     {
@@ -717,8 +718,9 @@ namespace FaceServerManager
                 if (myThread.IsAlive)
                 {
                     myThread.Abort();
-                    btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Turn on automatic query");
                 }
+                btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Turn on automatic query");
+                btn.ForeColor = SystemColors.ControlText;
             }
         }
 

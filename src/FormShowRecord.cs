@@ -400,7 +400,8 @@ namespace FaceServerManager
         private void SearchUserRecord()
         {
             string strUserName = txtUserName.Text;
-            int userId = int.Parse(txtUserID.Text == "" ? "0" : txtUserID.Text);
+            int userId = 0;
+            int.TryParse(txtUserID.Text, out userId);
 
             string strStartDateTime = dtpStartDate.Value.Date.ToString("yyyy-MM-dd") + " " + dtpStartTime.Value.TimeOfDay.ToString();
             string strEndDateTime = dtpEndDate.Value.Date.ToString("yyyy-MM-dd") + " " + dtpEndTime.Value.TimeOfDay.ToString();
@@ -712,16 +713,19 @@ namespace FaceServerManager
                         }
                     }
 
-                    if (!rbtCelsius.Checked)
+                    if (newr["Temperature"].ToString() != "--")
                     {
-                        //华氏
-                        newr["Temperature"] = (Convert.ToDecimal(newr["Temperature"].ToString()) * 9 / 5 + 32).ToString("f1");
-                        newr["Temperature"] = newr["Temperature"] + "℉";
-                    }
-                    else
-                    {
-                        //摄氏
-                        newr["Temperature"] = newr["Temperature"] + "℃";
+                        if (!rbtCelsius.Checked)
+                        {
+                            //华氏
+                            newr["Temperature"] = (Convert.ToDecimal(newr["Temperature"].ToString()) * 9 / 5 + 32).ToString("f1");
+                            newr["Temperature"] = newr["Temperature"] + "℉";
+                        }
+                        else
+                        {
+                            //摄氏
+                            newr["Temperature"] = newr["Temperature"] + "℃";
+                        }
                     }
 
                     if (Convert.ToString(newr["Temperature_state"]) == "1")
@@ -760,16 +764,19 @@ namespace FaceServerManager
                             }
                         }
 
-                        if (!rbtCelsius.Checked)
+                        if (newr["Temperature"].ToString() != "--")
                         {
-                            //华氏
-                            newr["Temperature"] = (Convert.ToDecimal(newr["Temperature"].ToString()) * 9 / 5 + 32).ToString("f1");
-                            newr["Temperature"] = newr["Temperature"] + "℉";
-                        }
-                        else
-                        {
-                            //摄氏
-                            newr["Temperature"] = newr["Temperature"] + "℃";
+                            if (!rbtCelsius.Checked)
+                            {
+                                //华氏
+                                newr["Temperature"] = (Convert.ToDecimal(newr["Temperature"].ToString()) * 9 / 5 + 32).ToString("f1");
+                                newr["Temperature"] = newr["Temperature"] + "℉";
+                            }
+                            else
+                            {
+                                //摄氏
+                                newr["Temperature"] = newr["Temperature"] + "℃";
+                            }
                         }
 
                         if (Convert.ToString(newr["Temperature_state"]) == "1")
@@ -1089,6 +1096,8 @@ namespace FaceServerManager
 
                                     if (!recordManager.AddRecord(rc, out strMsg))
                                     {
+                                        MessageBox.Show(strMsg);
+                                        return;
                                     }
                                 }
                                 _loadingScrenn.UpdateLoadingScreen(k);
@@ -1152,7 +1161,9 @@ namespace FaceServerManager
             if (recorddtSource.Rows.Count == 0)
             {
                 SettableCtl(this.dgvUserRecord, recorddtSource);
-
+                this.labCurrentPage.Text = currentPage.ToString();
+                this.labPageCount.Text = pageCount.ToString();
+                this.labRecordCount.Text = recordCount.ToString();
                 return;
             }
 
@@ -1442,7 +1453,9 @@ namespace FaceServerManager
                 try
                 {
                     Monitor.Enter(t, ref lockTaken);
-                    SearchUserRecord();
+                    // The search runs on the UI thread, so the record table and page fields are
+                    // not replaced while paging or an export reads them.
+                    this.Invoke(new InvokeHandler(SearchUserRecord));
                 }
                 finally
                 {

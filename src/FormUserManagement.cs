@@ -333,7 +333,7 @@ namespace FaceServerManager
             ui.IdentityID= dgvUser.Rows[index].Cells["dgv_IdentityID"].Value.ToString();
             int sex = -1;
             // An unparsable sex value leaves -1.
-            int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex);
+            if (!int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex)) sex = -1;
             ui.Sex = sex;
             ui.EmployeeNumber = dgvUser.Rows[index].Cells["dgv_EmployeeNumber"].Value.ToString();
             f.userInfo = ui;
@@ -515,7 +515,7 @@ namespace FaceServerManager
                     neweduser.UserName = dgvUser.Rows[index].Cells["dgv_UserName"].Value.ToString();
                     neweduser.IdentityID = dgvUser.Rows[index].Cells["dgv_IdentityID"].Value.ToString();
                     int sex = -1;
-                    int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex);
+                    if (!int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex)) sex = -1;
                     neweduser.Sex = sex;
                     string GroupName = dgvUser.Rows[index].Cells["dgv_GroupName"].Value.ToString();
                     var psi = new SendState4FaceInfo();
@@ -573,6 +573,11 @@ namespace FaceServerManager
                         fs1.Close();
                     }
 
+                    // A user without a photo gets no photo or line staged, as in a resend.
+                    if (!File.Exists(FileName))
+                    {
+                        continue;
+                    }
                     File.Copy(FileName, UPath_NewLab + userid + ".jpg", true);
                     Encoding encoding = Encoding.UTF8;
 
@@ -595,7 +600,7 @@ namespace FaceServerManager
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}","Failed to write configure file{0}"), ex.ToString());
+                        MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}","Failed to write configure file{0}"), ex.ToString()));
                     }
                     finally
                     {
@@ -626,7 +631,7 @@ namespace FaceServerManager
             neweduser.UserName = dgvUser.Rows[index].Cells["dgv_UserName"].Value.ToString();
             neweduser.IdentityID = dgvUser.Rows[index].Cells["dgv_IdentityID"].Value.ToString();
             int sex = -1;
-            int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex);
+            if (!int.TryParse(dgvUser.Rows[index].Cells["dgv_Sex"].Value.ToString(), out sex)) sex = -1;
             neweduser.Sex = sex;
             string GroupName = dgvUser.Rows[index].Cells["dgv_GroupName"].Value.ToString();
 
@@ -662,7 +667,7 @@ namespace FaceServerManager
 
                     //电脑在线时下发
                     CommandListManager comManager = new CommandListManager();
-                    if (GlobalHelper.IsOnLineModel)
+                    if (GlobalHelper.IsOnLineModel && File.Exists(subPath + "\\" + neweduser.UserID + ".jpg"))
                     {
                         CommandListInfo cordata = new CommandListInfo();
                         long comID = comManager.GetMaxComID();
@@ -707,7 +712,7 @@ namespace FaceServerManager
                         fs1.Close();
                     }
                     // The staging folder and an empty configure.txt exist even when the user has
-                    // no photo. In that case no line or image is staged.
+                    // no photo. In that case no line or image is staged, and no command is queued.
                     if (File.Exists(FileName))
                     {
                         File.Copy(FileName, UPath_NewLab + neweduser.UserID + ".jpg", true);
@@ -730,7 +735,7 @@ namespace FaceServerManager
                         }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}","Failed to write configure file{0}"), ex.ToString());
+                            MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}","Failed to write configure file{0}"), ex.ToString()));
                         }
                         finally
                         {
@@ -1288,11 +1293,10 @@ namespace FaceServerManager
                     dt.ImportRow(recorddtSource.Rows[i]);
                 }
                 SettableCtl(dgvUser, dt);
-
-                labCurrentPage.Text = currentPage.ToString();
-                labPageCount.Text = pageCount.ToString();
-                labRecordCount.Text = recordCount.ToString();
             }
+            labCurrentPage.Text = currentPage.ToString();
+            labPageCount.Text = pageCount.ToString();
+            labRecordCount.Text = recordCount.ToString();
         }
         /// <summary>
         /// 分页
@@ -1469,7 +1473,7 @@ namespace FaceServerManager
                 neweduser.UserName = drpower["UserName"].ToString();
                 neweduser.IdentityID = drpower["IdentityID"].ToString();
                 int sex = -1;
-                int.TryParse(drpower["Sex"].ToString(), out sex);
+                if (!int.TryParse(drpower["Sex"].ToString(), out sex)) sex = -1;
                 neweduser.Sex = sex;
                 string GroupName = drpower["GroupName"].ToString();
 
@@ -1505,7 +1509,7 @@ namespace FaceServerManager
 
                         //电脑在线时下发
                         CommandListManager comManager = new CommandListManager();
-                        if (GlobalHelper.IsOnLineModel)
+                        if (GlobalHelper.IsOnLineModel && File.Exists(subPath + "\\" + neweduser.UserID + ".jpg"))
                         {
                             CommandListInfo cordata = new CommandListInfo();
                             long comID = comManager.GetMaxComID();
@@ -1569,7 +1573,7 @@ namespace FaceServerManager
                             }
                             catch (Exception ex)
                             {
-                                MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString());
+                                MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString()));
                                 LH.CloseForm();
                                 return;
                             }
@@ -1699,8 +1703,8 @@ namespace FaceServerManager
                 return;
             }
             LoadingHelper LH = new LoadingHelper();
-            // Progress here counts devices, not users. The deletes for all selected users run
-            // inside each device step.
+            // Progress here counts devices, not users. The staged deletes for all selected users
+            // run inside each device step.
             LoadingHelper.loadBarmaxnum = GlobalHelper.DeviceList.Count;
             LH.ShowLoadingScreen();
             LH.UpdateLoadingScreen(0);
@@ -1760,20 +1764,23 @@ namespace FaceServerManager
                     }
                     File.Delete(subav_path + userid + ".jpg");
                     GlobalHelper.delete_txt(subav_path + "configure.txt", userid + "^", Encoding.UTF8);
-                    // The database deletes sit inside the per-device loop. They run only for
-                    // devices that have a staged folder and configure.txt.
-                    userManager.DeleteUser(userid, out errstr);
-                    userManager.DeleteSendState(0, userid, out errstr);
-
-                    // 删除刷卡记录
-                    var rm = new RecordManager();
-                    rm.DeleteRecordByUID(userid, out errstr);
-
-                    File.Delete(Application.StartupPath + "\\facedata\\" + userid + ".jpg");
                 }
 
                 i++;
                 LH.UpdateLoadingScreen(i);
+            }
+            // As in the single delete, the database rows, records and master photo are removed
+            // after the per-device work, whether or not a device has a staged configure.txt.
+            foreach (int userid in listuid)
+            {
+                userManager.DeleteUser(userid, out errstr);
+                userManager.DeleteSendState(0, userid, out errstr);
+
+                // 删除刷卡记录
+                var rm = new RecordManager();
+                rm.DeleteRecordByUID(userid, out errstr);
+
+                File.Delete(Application.StartupPath + "\\facedata\\" + userid + ".jpg");
             }
             LH.CloseForm();
             SearchUser();

@@ -361,6 +361,13 @@ namespace FaceServerManager.Tests
             var states = SendStates("T-R1");
             Assert.Equal(new[] { 1, 2 }, states.Select(r => Convert.ToInt32(r["UserID"])).OrderBy(u => u));
             Assert.All(states, r => Assert.Equal("0", r["IsSend"].ToString()));
+
+            // A user without a photo is left out; the others are still sent and the job finishes.
+            File.Delete(Path.Combine(TestApp.Dir, "facedata", "1.jpg"));
+            TestApp.Boxes.Clear();
+            TestApp.Ui(() => TestApp.Click(screen, "tsmiReDoAll_Click"));
+            Assert.Equal(new[] { 1, 1, 2, 2, 2 }, Commands("T-R1").Select(r => Convert.ToInt32(r["UserID"])).OrderBy(u => u));
+            Assert.Contains(GlobalHelper.ChangeMessage("操作完成，等待设备下载所有人脸信息。", "Operation Completed,wait for the device to download all face information."), TestApp.Boxes);
         }
 
         [Fact]

@@ -258,6 +258,13 @@ namespace FaceServerManager.Tests
             {
                 CultureInfo.DefaultThreadCurrentCulture = culture;
             }
+
+            // A pasted ID too long for a number: the search still ends and the screen comes back.
+            TestApp.Ui(() => TestApp.Get<TextBox>(form, "txtUserID").Text = "99999999999");
+            Search(form);
+            bool enabled = false;
+            TestApp.Ui(() => enabled = TestApp.Get<SplitContainer>(form, "splitContainer1").Enabled);
+            Assert.True(enabled);
         }
 
         [Fact]
@@ -429,6 +436,17 @@ namespace FaceServerManager.Tests
                 var lines = Read(csv);
                 Assert.Equal(new[] { "第1次", "第2次" }, lines.Skip(1).Select(r => r[Array.IndexOf(lines[0], "次序")]));
                 Assert.False(File.Exists(Path.Combine(dir, "Transit.xlsx")));
+
+                // In Fahrenheit, a record without a temperature and none near it shows "--".
+                User(2, "Bob", 0);
+                Record(dev, 105, 2, Day.AddHours(8), -1);
+                TestApp.Ui(() => TestApp.Get<RadioButton>(form, "rbtFahrenheit").Checked = true);
+                Search(form);
+                string fahrenheit = Path.Combine(dir, "report-f.xlsx");
+                Export(form, "btnExportOneRecord_Click", fahrenheit);
+                rows = Read(fahrenheit);
+                int temperature = Array.IndexOf(rows[0], "测量温度");
+                Assert.Equal("--", rows.Single(r => r[Array.IndexOf(rows[0], "用户名")] == "Bob")[temperature]);
             }
             finally
             {

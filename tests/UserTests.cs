@@ -541,8 +541,10 @@ namespace FaceServerManager.Tests
             int g = Group("GA");
             int d = Device("U-D1");
             User(5, "Ann", g);
+            User(6, "Bob", g, false);
             string err;
             users.BanUser(5, "1", out err);
+            users.BanUser(6, "1", out err);
             var screen = Open();
 
             TestApp.Ui(() => Pick(screen, 5));
@@ -555,6 +557,13 @@ namespace FaceServerManager.Tests
             Assert.Contains("UNBAN_USER", com["CommandContent"].ToString());
             Assert.True(File.Exists(Staged("U-D1", "5.jpg")));
             Assert.Equal(new[] { "5^Ann^^0^GA" }, Lines("U-D1"));
+
+            // A user without a photo is unbanned too; only its photo and line are not staged.
+            TestApp.Ui(() => Pick(screen, 6));
+            Run(screen, "tsmiReleasePower_Click");
+            Assert.Equal("0", users.SelectUserTable("", 6, 0).Rows[0]["IsBan"].ToString());
+            Assert.Contains("UNBAN_USER", Commands(d).Rows.Cast<DataRow>().Single(r => Convert.ToInt32(r["UserID"]) == 6)["CommandContent"].ToString());
+            Assert.Equal(new[] { "5^Ann^^0^GA" }, Lines("U-D1"));
         }
 
         [Fact]
@@ -564,6 +573,7 @@ namespace FaceServerManager.Tests
             int g = Group("GA");
             int d = Device("U-D1");
             User(5, "Ann", g);
+            User(6, "Bob", g, false);
             string err;
             users.AddSendState(new SendState4FaceInfo { DevID = d, UserID = 5, IsSend = "0" }, out err);
             users.UpdateSendState(new SendState4FaceInfo { DevID = d, UserID = 5, IsSend = "1" }, out err);
@@ -579,6 +589,13 @@ namespace FaceServerManager.Tests
             Assert.Equal("1", com["ComType"].ToString());
             Assert.Contains("\"filesize\":" + new FileInfo(Path.Combine(FaceData, "5.jpg")).Length, com["CommandContent"].ToString());
             Assert.True(File.Exists(Staged("U-D1", "5.jpg")));
+            Assert.Equal(new[] { "5^Ann^^0^GA" }, Lines("U-D1"));
+
+            // A user without a photo: marked unsent, but no photo is queued or staged for it.
+            TestApp.Ui(() => Pick(screen, 6));
+            Run(screen, "tsmiReDo_Click");
+            Assert.Equal("0", users.SelectPicSendState(d, "", 6, "").Rows.Cast<DataRow>().Single()["IsSend"].ToString());
+            Assert.Equal(1, Commands(d).Rows.Count);
             Assert.Equal(new[] { "5^Ann^^0^GA" }, Lines("U-D1"));
         }
 
@@ -676,6 +693,15 @@ namespace FaceServerManager.Tests
             Assert.False(File.Exists(Staged("U-D1", "2.jpg")));
             Assert.True(File.Exists(Staged("U-D1", "3.jpg")));
             Assert.Equal(new[] { "3^Cid^^0^GA" }, Lines("U-D1"));
+
+            // Without a staged configure.txt the ticked user still goes, with its records and photo.
+            File.Delete(Staged("U-D1", "configure.txt"));
+            new RecordManager().AddRecord(new RecordInfo { RecordID = 1, DevID = d, UserID = 3, RecordTime = "2024-01-02 03:04:05", PicPath = "" }, out err);
+            Range(screen, 0, 0);
+            Run(screen, "btnBatchDel_Click");
+            Assert.Empty(Shown(screen));
+            Assert.Equal(0, Count("select * from RecordLog where UserID=3"));
+            Assert.False(File.Exists(Path.Combine(FaceData, "3.jpg")));
         }
 
         [Fact]
