@@ -315,7 +315,7 @@ namespace FaceServerManager
                         }
                         catch (Exception ex)
                         {
-                          MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString());
+                          MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString()));
                         }
                         finally
                         {
@@ -355,7 +355,10 @@ namespace FaceServerManager
                         // present and added otherwise, so repeated edits do not pile up rows.
                         if (curRec.Rows.Count <= 0)
                         {
-                            userManager.AddSendState(sendstate, out errMsg);
+                            if (userManager.AddSendState(sendstate, out errMsg) == 0)
+                            {
+                                MessageBox.Show(SN + errMsg);
+                            }
                         }
                         else
                         {
@@ -418,7 +421,7 @@ namespace FaceServerManager
                         }
                         catch (Exception ex)
                         {
-                            MessageBox.Show(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString());
+                            MessageBox.Show(string.Format(GlobalHelper.ChangeMessage("写入configure文件失败{0}", "Failed to write configure file{0}"), ex.ToString()));
                         }
                         finally
                         {
@@ -499,21 +502,28 @@ namespace FaceServerManager
                 {
                     //下面可以编写打开文件的代码
                     string realPath = myFileDialog.FileName;
-                    textBox7.Text = realPath;
+                    // The form's controls are set on the UI thread, not on this dialog thread.
+                    this.Invoke(new Action(() => textBox7.Text = realPath));
                     // The picked file is re-encoded into temp.jpg, so Save only ever copies from
                     // temp.jpg whatever the source format (jpg, png or bmp). 640 is passed as the
                     // size argument.
                     GlobalHelper.changePicSize(realPath, subPath + "\\" + photoName.Trim() + ".jpg", 640);
-                    showPictBox(picFacePhoto, subPath + "\\" + photoName.Trim() + ".jpg");
+                    this.Invoke(new Action(() => showPictBox(picFacePhoto, subPath + "\\" + photoName.Trim() + ".jpg")));
                 }
             }
             catch (Exception e)
             {
+                // The error is shown and not rethrown: unhandled on this worker thread it would end
+                // the program.
                 System.Windows.Forms.MessageBox.Show(e.Message);
-                // The error is shown and then rethrown on this worker thread.
-                throw;
             }
         }
+        // A camera opened without a shot is stopped when the form closes.
+        private void AlterUser_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            this.VideoDisConnect();
+        }
+
         //断开视频源
         private void VideoDisConnect()
         {
@@ -970,6 +980,7 @@ namespace FaceServerManager
             this.Controls.Add(this.panel1);
             this.Name = "AlterUser";
             this.Load += new System.EventHandler(this.AlterUser_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.AlterUser_FormClosing);
             this.panel1.ResumeLayout(false);
             this.palUserBaseMessage.ResumeLayout(false);
             this.palUserBaseMessage.PerformLayout();

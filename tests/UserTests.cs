@@ -303,6 +303,9 @@ namespace FaceServerManager.Tests
                     TestApp.Get<TextBox>(f, "tbxUserName").Text = name;
                     TestApp.Get<TextBox>(f, "txtIdentityID").Text = "ID-" + name;
                     TestApp.Get<ComboBox>(f, "cbxSex").SelectedValue = "1";
+                    // The chosen path is shown from the UI thread.
+                    Thread ui = Thread.CurrentThread, shown = null;
+                    TestApp.Get<TextBox>(f, "textBox7").TextChanged += (s, e) => shown = Thread.CurrentThread;
                     TestApp.Click(f, "btnGetPhoto_Click");
                     // The file is chosen on a thread of its own; wait for its photo.
                     var pic = TestApp.Get<PictureBox>(f, "picFacePhoto");
@@ -310,6 +313,7 @@ namespace FaceServerManager.Tests
                     {
                         Application.DoEvents();
                     }
+                    Assert.Same(ui, shown);
                     Save(f);
                 }
                 else
@@ -426,11 +430,15 @@ namespace FaceServerManager.Tests
             byte[] before = File.ReadAllBytes(Path.Combine(FaceData, "3.jpg"));
             var screen = Open();
 
+            AForge.Controls.VideoSourcePlayer camera = null;
             Dialogs(f =>
             {
                 // The stored gender must come preselected: it is not picked again.
                 TestApp.Get<TextBox>(f, "tbxUserName").Text = "Carla";
                 TestApp.Get<ComboBox>(f, "cbxUserGroup").SelectedValue = g2;
+                // The camera opened without a shot keeps the photo and stops when the form closes.
+                camera = TestApp.Get<AForge.Controls.VideoSourcePlayer>(f, "visFaceVideo");
+                TestApp.Click(f, "btnOpenCamera_Click");
                 Save(f);
             });
             TestApp.Ui(() => Pick(screen, 3));
@@ -441,6 +449,7 @@ namespace FaceServerManager.Tests
             Assert.Equal(g2, Convert.ToInt32(row["GroupID"]));
             Assert.Equal("1", row["Sex"].ToString());
             Assert.Equal(before, File.ReadAllBytes(Path.Combine(FaceData, "3.jpg")));
+            Assert.Null(camera.VideoSource);
             Assert.Equal("0", users.SelectPicSendState(d, "", 3, "").Rows.Cast<DataRow>().Single()["IsSend"].ToString());
             Assert.Equal(3, Convert.ToInt32(Commands(d).Rows.Cast<DataRow>().Single()["UserID"]));
             Assert.Equal(new[] { "3^Carla^^1^GB" }, Lines("U-D1"));
