@@ -187,7 +187,7 @@ namespace FaceServerManager
         #endregion
         #region 任务查询
         /// <summary>
-        /// Any running auto-refresh is stopped and its button text reset before the manual search,
+        /// Any running auto-refresh is stopped and its button reset before the manual search,
         /// so the two do not both load the grid.
         /// </summary>
         private void btnSearch_Click(object sender, EventArgs e)
@@ -196,6 +196,7 @@ namespace FaceServerManager
             {
                 autorsearch = false;
                 btnAutoSearch.Text = GlobalHelper.ChangeMessage("开启自动查询", "Turn on automatic query");
+                btnAutoSearch.ForeColor = SystemColors.ControlText;
                 myThread.Abort();
             }
             SearchSendState();
@@ -203,19 +204,23 @@ namespace FaceServerManager
         private void SearchSendState()
         {
             string username = this.txtUserName.Text;
-            // An empty box means user ID 0. Any other text must parse as an integer, or int.Parse
-            // throws.
-            int userid = int.Parse(this.txtUserID.Text == "" ? "0" : this.txtUserID.Text);
+            // An empty box means user ID 0. Text that is not an integer matches no user (ID -1).
+            int userid;
+            if (!int.TryParse(this.txtUserID.Text == "" ? "0" : this.txtUserID.Text, out userid))
+            {
+                userid = -1;
+            }
             // The blank first entry of the device list has ID 0. The send state value is a string:
             // "", "0", "1" or "-1".
             int DevID = System.Convert.ToInt32(this.cbxDevSN.SelectedValue);
             string IsSend = this.cbxSendState.SelectedValue.ToString();
 
             // Re-reads everything from the store on every call, including each auto-refresh tick,
-            // and passes 0 so the current page is kept.
+            // and passes 0 so the current page is kept. The page state and the grid are only
+            // changed on the UI thread, to which the auto-refresh thread hands them with Invoke.
             DataTable DtTemp = userManager.SelectPicSendState(DevID, username, userid, IsSend);
 
-            fenye(DtTemp, 0);
+            this.Invoke(new Action(() => fenye(DtTemp, 0)));
         }
 
         /// <summary>
@@ -246,10 +251,12 @@ namespace FaceServerManager
                     // use. The modal ShowDialog returns before the using block closes the stream.
                     using (FileStream fileStream = new FileStream(userImagePath, FileMode.Open, FileAccess.Read))
                     {
-                        Image userFace = Image.FromStream(fileStream);
-                        FormShowFace fs = new FormShowFace();
-                        fs.userFace = userFace;
-                        fs.ShowDialog();
+                        using (Image userFace = Image.FromStream(fileStream))
+                        using (FormShowFace fs = new FormShowFace())
+                        {
+                            fs.userFace = userFace;
+                            fs.ShowDialog();
+                        }
                     }
                 }
             }
@@ -258,8 +265,7 @@ namespace FaceServerManager
 
         #region 表格信息
         /// <summary>
-        /// The auto-refresh thread reaches here through SearchSendState. Invoke hands the binding
-        /// to the thread that owns the grid and waits until it is done.
+        /// Invoke hands the binding to the thread that owns the grid and waits until it is done.
         /// </summary>
         private void SettableCtl(DataGridView ctl, DataTable dtTemp)
         {
@@ -377,6 +383,7 @@ namespace FaceServerManager
         private void btnNextPage_Click(object sender, EventArgs e)
         {
             currRowIndex = 0;
+            currDisplayedRow = 0;
             currentPage = currentPage + 1;
             RecordLoadPage();
         }
@@ -384,6 +391,7 @@ namespace FaceServerManager
         private void btnPreviousPage_Click(object sender, EventArgs e)
         {
             currRowIndex = 0;
+            currDisplayedRow = 0;
             currentPage = currentPage - 1;
             RecordLoadPage();
         }
@@ -391,6 +399,7 @@ namespace FaceServerManager
         private void btnLastPage_Click(object sender, EventArgs e)
         {
             currRowIndex = 0;
+            currDisplayedRow = 0;
             currentPage = pageCount;
             RecordLoadPage();
         }
@@ -398,6 +407,7 @@ namespace FaceServerManager
         private void btnTopPage_Click(object sender, EventArgs e)
         {
             currRowIndex = 0;
+            currDisplayedRow = 0;
             currentPage = 1;
             RecordLoadPage();
         }
@@ -424,8 +434,9 @@ namespace FaceServerManager
                 if (myThread.IsAlive)
                 {
                     myThread.Abort();
-                    btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Turn on automatic query");
                 }
+                btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Turn on automatic query");
+                btn.ForeColor = SystemColors.ControlText;
             }
         }
 
@@ -463,7 +474,7 @@ namespace FaceServerManager
         /// <summary>
         /// Records the clicked row and a scroll offset to reuse in RecordLoadPage. The offset
         /// depends on how many screens of rows lie above the clicked row. A click on a row header
-        /// (column -1) resets the saved row to 0.
+        /// (column -1) resets the saved row and offset to 0.
         /// </summary>
         private void dgvPicState_CellClick(object sender, DataGridViewCellEventArgs e)
         {
@@ -500,6 +511,7 @@ namespace FaceServerManager
                 else
                 {
                     this.currRowIndex = 0;
+                    this.currDisplayedRow = 0;
                 }
             }
         }

@@ -671,6 +671,53 @@ namespace FaceServerManager.Tests
                 TestApp.Click(form, "btnSearch_Click");
             });
             Assert.Equal(new[] { "P-1", "P-2" }, Grid(form, "dgvPicState").Select(r => r["dgv_SN"]).OrderBy(n => n));
+
+            // A user ID that is not a number matches no one.
+            TestApp.Ui(() =>
+            {
+                TestApp.Get<TextBox>(form, "txtUserID").Text = "abc";
+                TestApp.Click(form, "btnSearch_Click");
+            });
+            Assert.Empty(Grid(form, "dgvPicState"));
+
+            // Two pages; the auto-refresh updates the screen on the UI thread.
+            for (int i = 3; i <= 101; i++)
+            {
+                User(i, "U" + i, group);
+                users.AddSendState(new SendState4FaceInfo { DevID = d1, UserID = i, IsSend = "0" }, out msg);
+            }
+            Thread ui = null, shown = null;
+            TestApp.Ui(() =>
+            {
+                ui = Thread.CurrentThread;
+                TestApp.Get<TextBox>(form, "txtUserID").Text = "";
+                TestApp.Get<TextBox>(form, "txtUserName").Text = "";
+                var count = TestApp.Get<Label>(form, "labRecordCount");
+                count.Text = "";
+                count.TextChanged += (s, e) => shown = Thread.CurrentThread;
+                TestApp.Click(form, "btnAutoSearch_Click");
+            });
+            for (var end = DateTime.Now.AddSeconds(20); shown == null && DateTime.Now < end; Thread.Sleep(20))
+            {
+            }
+            TestApp.Ui(() => TestApp.Click(form, "btnAutoSearch_Click"));
+            Assert.Same(ui, shown);
+            Assert.Equal("102", TestApp.Get<Label>(form, "labRecordCount").Text);
+
+            // A row clicked far down the first page, then the last page of two rows: it is shown
+            // from its first row (an offset past its rows makes the grid throw on .NET).
+            int first = -1;
+            TestApp.Ui(() =>
+            {
+                var grid = TestApp.Get<DataGridView>(form, "dgvPicState");
+                grid.FirstDisplayedScrollingRowIndex = 80;
+                grid.CurrentCell = grid.Rows[90].Cells[1];
+                TestApp.Call(form, "dgvPicState_CellClick", grid, new DataGridViewCellEventArgs(1, 90));
+                TestApp.Click(form, "btnLastPage_Click");
+                first = grid.FirstDisplayedScrollingRowIndex;
+            });
+            Assert.Equal(0, first);
+            Assert.Equal(2, Grid(form, "dgvPicState").Count);
         }
     }
 }
