@@ -143,6 +143,7 @@ namespace FaceServerManager
             {
                 autorsearch = false;
                 btnAutoSearch.Text = GlobalHelper.ChangeMessage("开启自动查询", "Automatic query \u00A0ON");
+                btnAutoSearch.ForeColor = SystemColors.ControlText;
                 myThread.Abort();
             }
 
@@ -1435,9 +1436,9 @@ namespace FaceServerManager
                 if (myThread.IsAlive)
                 {
                     myThread.Abort();
-
-                    btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Automatic query \u00A0ON");
                 }
+                btn.Text = GlobalHelper.ChangeMessage("开启自动查询", "Automatic query \u00A0ON");
+                btn.ForeColor = SystemColors.ControlText;
             }
         }
 
