@@ -518,6 +518,7 @@ namespace FaceServerManager
                 System.Windows.Forms.MessageBox.Show(e.Message);
             }
         }
+
         // A camera opened without a shot is stopped when the form closes.
         private void AlterUser_FormClosing(object sender, FormClosingEventArgs e)
         {
