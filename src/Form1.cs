@@ -37,7 +37,7 @@ namespace FaceServerManager
                     openFileDialog.Filter = "All|*.*";
                     openFileDialog.Title = "Open defult";
 
-                    invokeThread = new Thread(new ThreadStart(InvokeMethod));
+                    invokeThread = new Thread(new ThreadStart(ShowOpenFileDialog));
                     invokeThread.SetApartmentState(ApartmentState.STA);
                     invokeThread.IsBackground = true;
                     invokeThread.Start();
@@ -46,7 +46,7 @@ namespace FaceServerManager
                     IntPtr ptFrom = FindWindow(null, "Open defult");
                     if (ptFrom != IntPtr.Zero)
                     {
-                        IntPtr h = PostMessage(ptFrom, 0x0010, IntPtr.Zero, IntPtr.Zero);
+                        PostMessage(ptFrom, 0x0010, IntPtr.Zero, IntPtr.Zero);
                     }
                     
                 }
@@ -158,8 +158,8 @@ namespace FaceServerManager
                         httpPostRequest.Prefixes.Add(@"http://" + localIP + ":30000/");
                         httpPostRequest.Start();
 
-                        var thsoocket = new Thread(httpPostRequestHandle);
-                        thsoocket.Start();
+                        var listenThread = new Thread(httpPostRequestHandle);
+                        listenThread.Start();
                     }
                 }
             }
@@ -198,13 +198,13 @@ namespace FaceServerManager
 
         //寻找是否存在已经打开的文件对话框
         [System.Runtime.InteropServices.DllImport("user32.dll")]//因为要使用dll里的API，所以，先导入命名空间System.Runtime.InteropServices；
-        private static extern IntPtr FindWindow(string a, string b);//声明API　
+        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);//声明API　
 
         //关闭弹框
         [System.Runtime.InteropServices.DllImport("user32.dll")]//因为要使用dll里的API，所以，先导入命名空间System.Runtime.InteropServices；
         private static extern IntPtr PostMessage(IntPtr hWnd, int msg, IntPtr wp, IntPtr lp);//声明API　
 
-        private void InvokeMethod()
+        private void ShowOpenFileDialog()
         {
             try
             {
@@ -294,9 +294,8 @@ namespace FaceServerManager
 
                 var isChecked = false;
 
-                foreach (var de in GlobalHelper.DeviceList)
+                foreach (var devInfo in GlobalHelper.DeviceList)
                 {
-                    var devInfo = de;
                     if (devInfo.SN == sn)
                     {
                         //更新设备的访问时间，状态都为在线
@@ -324,9 +323,8 @@ namespace FaceServerManager
                 && actname.ToLower() != "verify".ToLower())
                 {
                     //判断设备是否注册
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             isChecked = true;
@@ -347,9 +345,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "attNotice".ToLower())
                 {
                     //出入通知接口
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             if (GlobalHelper.TestModel != 0)
@@ -370,7 +367,7 @@ namespace FaceServerManager
                                 TableInfo.DevSN = sn;
 
                                 string errmes = "";
-                                var retorignSgin = GetSignParamSrc(jalraroBackData);
+                                var retorignSgin = GetSign(jalraroBackData);
                                 var receiveSgin = unencodedQueries["sign"].ToString();
                                 if (receiveSgin == retorignSgin)
                                 {
@@ -390,9 +387,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "verify".ToLower())
                 {
                     //人员验证
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             Stream streamIn = RequestContext.Request.InputStream;
@@ -407,7 +403,7 @@ namespace FaceServerManager
                             jalraroBackData.body = body;
                             jalraroBackData.encryptKey = devInfo.EncryptKey;
 
-                            var retorignSgin = GetSignParamSrc(jalraroBackData);
+                            var retorignSgin = GetSign(jalraroBackData);
                             var receiveSgin = unencodedQueries["sign"].ToString();
                             if (receiveSgin == retorignSgin)
                             {
@@ -474,9 +470,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "registerDevice".ToLower())
                 {
                     //注册设备
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             isChecked = true;
@@ -517,16 +512,15 @@ namespace FaceServerManager
                 {
                     //查询设备的命令集
                     CommandListManager manager = new CommandListManager();
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             isChecked = true;
 
                             //查找设备对应的命令任务
                             string senddata = "";
-                            var result = manager.SelectComTable(devInfo.ID, "0", "", 0);
+                            var result = manager.SelectComTable(devInfo.ID, GlobalHelper.dicComState["等待"], "", 0);
                             int comcount = result.Rows.Count;
                             if (comcount > GlobalHelper.Numberoforders)
                             {
@@ -539,7 +533,7 @@ namespace FaceServerManager
                                 string comdata = ""; //命令数据内容
 
                                 comdata = result.Rows[i]["CommandContent"].ToString();
-                                if (result.Rows[i]["ComType"].ToString() == "1")
+                                if (result.Rows[i]["ComType"].ToString() == GlobalHelper.dicComType["下发"])
                                 {
                                     //下发照片的
                                     var filepath = result.Rows[i]["photopath"].ToString();
@@ -580,9 +574,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "updateCmdResult".ToLower())
                 {
                     //返回命令结果
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             Stream streamIn = RequestContext.Request.InputStream;
@@ -597,7 +590,7 @@ namespace FaceServerManager
                             jalraroBackData.body = body;
                             jalraroBackData.encryptKey = devInfo.EncryptKey;
 
-                            var retorignSgin = GetSignParamSrc(jalraroBackData);
+                            var retorignSgin = GetSign(jalraroBackData);
                             var receiveSgin = unencodedQueries["sign"].ToString();
                             if (receiveSgin == retorignSgin)
                             {
@@ -626,7 +619,7 @@ namespace FaceServerManager
                                     var comInfoTable = manager.SelectComTableByComID(Convert.ToInt64(id));
                                     var userid = int.Parse(comInfoTable.Rows[0]["UserID"].ToString());
                                     var comtype = comInfoTable.Rows[0]["ComType"].ToString();
-                                    var arr = new string[] { "1", "2", "3" };
+                                    var arr = new string[] { GlobalHelper.dicComType["下发"], GlobalHelper.dicComType["禁用"], GlobalHelper.dicComType["删除"] };
                                     if (arr.Contains(comtype))
                                     {
                                         //根据命令类型更新状态
@@ -692,9 +685,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "attLog".ToLower())
                 {
                     //上传出入记录
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             if (GlobalHelper.TestModel != 0)
@@ -721,10 +713,10 @@ namespace FaceServerManager
                             jalraroBackData.body = body.Replace("\n", "_");
                             jalraroBackData.encryptKey = devInfo.EncryptKey;
 
-                            var retorignSgin = GetSignParamSrc(jalraroBackData);
+                            var retorignSgin = GetSign(jalraroBackData);
                             var receiveSgin = unencodedQueries["sign"].ToString();
 
-                            var NoCountRecordID = (long) 0;
+                            long NoCountRecordID = 0;
 
                             string senddata = "";
                             if (receiveSgin == retorignSgin)
@@ -737,27 +729,27 @@ namespace FaceServerManager
                                 //保存出入记录
                                 foreach (DataRow dr in tb.Rows)
                                 {
-                                    RecordInfo RecordInfo = new RecordInfo();
+                                    RecordInfo recordInfo = new RecordInfo();
 
-                                    RecordInfo.DevID = devInfo.ID;
-                                    RecordInfo.RecordIndex = NoCountRecordID + 1;
-                                    RecordInfo.RecordID = Convert.ToInt64(dr["record_id"].ToString());
+                                    recordInfo.DevID = devInfo.ID;
+                                    recordInfo.RecordIndex = NoCountRecordID + 1;
+                                    recordInfo.RecordID = Convert.ToInt64(dr["record_id"].ToString());
 
                                     int userid = 0;
                                     int.TryParse(dr["pin"].ToString(), out userid);
-                                    RecordInfo.UserID = Convert.ToInt32(userid);
+                                    recordInfo.UserID = userid;
 
                                     var rtime = dr["time"].ToString();
-                                    RecordInfo.RecordTime =
+                                    recordInfo.RecordTime =
                                         rtime.Insert(4, "-").Insert(7, "-").Insert(10, " ").Insert(13, ":")
                                             .Insert(16, ":");
 
                                     float tmp = 0;
                                     float.TryParse(dr["temperature"].ToString(), out tmp);
-                                    RecordInfo.Temperature = tmp;
+                                    recordInfo.Temperature = tmp;
                                     if (tb.Columns.Contains("image_size"))
                                     {
-                                        RecordInfo.PicSize = Convert.ToInt64(dr["image_size"].ToString());
+                                        recordInfo.PicSize = Convert.ToInt64(dr["image_size"].ToString());
                                     }
                                     if (tb.Columns.Contains("Image_data"))
                                     {
@@ -768,9 +760,9 @@ namespace FaceServerManager
                                         }
 
                                         //照片的名称
-                                        RecordInfo.PicPath = Application.StartupPath + "\\Record\\" + devInfo.SN + "\\" + RecordInfo.RecordID + ".jpg";
+                                        recordInfo.PicPath = Application.StartupPath + "\\Record\\" + devInfo.SN + "\\" + recordInfo.RecordID + ".jpg";
 
-                                        Base64StringToImage(RecordInfo.PicPath, imageBase64str);
+                                        Base64StringToImage(recordInfo.PicPath, imageBase64str);
 
                                     }
 
@@ -789,11 +781,11 @@ namespace FaceServerManager
                                         //异常温度状态
                                         int temstate = 0;
                                         int.TryParse(dr["abnormal_temperature"].ToString(), out temstate);
-                                        RecordInfo.Temperature_state = temstate;
+                                        recordInfo.Temperature_state = temstate;
                                     }
 
                                     string errmes2 = "";
-                                    if (!recordmanger.AddRecord(RecordInfo, out errmes2))
+                                    if (!recordmanger.AddRecord(recordInfo, out errmes2))
                                     {
                                         //记录存储错误：不回复 ok，设备保留这些记录
                                         throw new Exception(errmes2);
@@ -836,9 +828,8 @@ namespace FaceServerManager
                 if (actname.ToLower() == "syncTime".ToLower())
                 {
                     //同步时间
-                    foreach (var de in GlobalHelper.DeviceList)
+                    foreach (var devInfo in GlobalHelper.DeviceList)
                     {
-                        var devInfo = de;
                         if (devInfo.SN == sn)
                         {
                             isChecked = true;
@@ -933,11 +924,11 @@ namespace FaceServerManager
 
         #region 加密处理
         /// <summary>
-        /// 获取签名原串，以（asn + time + body + encryptKey）的值拼接
+        /// 获取签名：以（asn + time + body + encryptKey）的值拼接成原串，取其MD5
         /// </summary>
         /// <param name="jalraroBack">请求参数</param>
         /// <returns>签名参数</returns>
-        private string GetSignParamSrc(JalraroBackDataModel jalraroBack)
+        private string GetSign(JalraroBackDataModel jalraroBack)
         {
             String retSrc = String.Empty;
             string backSign = string.Empty;
@@ -957,7 +948,7 @@ namespace FaceServerManager
             if (!string.IsNullOrEmpty(retSrc))
             {
                 //获取签名原串并进行MD5摘要
-                backSign = GetMD52(retSrc);
+                backSign = GetMD5(retSrc);
             }
             return backSign;
         }
@@ -982,8 +973,7 @@ namespace FaceServerManager
                 }
                 sb.Append(key);
             }
-            string dataSrc = sb.ToString();
-            return dataSrc;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -991,7 +981,7 @@ namespace FaceServerManager
         /// </summary>
         /// <param name="myString">需要摘要的内容</param>
         /// <returns>MD5的摘要值</returns>
-        public static string GetMD52(string myString)
+        public static string GetMD5(string myString)
         {
             string ret = null;
             if (!string.IsNullOrWhiteSpace(myString))
@@ -1004,10 +994,6 @@ namespace FaceServerManager
                     ret += result[i].ToString("x2");
                 }
                 ret = ret.ToUpper();
-            }
-            else
-            {
-
             }
             return ret;
         }
@@ -1045,7 +1031,6 @@ namespace FaceServerManager
         /// </summary>
         /// <param name="path">路径</param>
         /// <param name="strbase64">字符串</param>
-        /// <returns></returns>
         public void Base64StringToImage(string path, string strbase64)
         {
             try
@@ -1123,13 +1108,13 @@ namespace FaceServerManager
                 {
                     CurrentMdiChild.Close();
                 }
-                var frmDeviceManagement = new FormUserManagement(menuStrip1);
+                var frmUserManagement = new FormUserManagement(menuStrip1);
 
-                CurrentMdiChild = frmDeviceManagement;
-                frmDeviceManagement.MdiParent = this;
-                frmDeviceManagement.WindowState = FormWindowState.Maximized;
-                frmDeviceManagement.Activated += new EventHandler(child_Activated);
-                frmDeviceManagement.Show();
+                CurrentMdiChild = frmUserManagement;
+                frmUserManagement.MdiParent = this;
+                frmUserManagement.WindowState = FormWindowState.Maximized;
+                frmUserManagement.Activated += new EventHandler(child_Activated);
+                frmUserManagement.Show();
 
             }
 
@@ -1331,7 +1316,7 @@ namespace FaceServerManager
                 {
                 //字段长度不足时改为备注类型
                     var sql = "ALTER TABLE RecordLog alter COLUMN PicPath Memo;";
-                    var result= dbmanager.UpdateBasebySql(sql);
+                    dbmanager.UpdateBasebySql(sql);
                 }
              }
 
@@ -1344,7 +1329,7 @@ namespace FaceServerManager
                     //字段长度不足时改为备注类型
                     var sql = "ALTER TABLE CommandList alter COLUMN CommandContent Memo;";
 
-                    var result = dbmanager.UpdateBasebySql(sql);
+                    dbmanager.UpdateBasebySql(sql);
                 }
             }
 
@@ -1564,7 +1549,7 @@ namespace FaceServerManager
         private void tsmiFormInterfaceTableManager_Click(object sender, EventArgs e)
         {
             FormInterfaceTableManager frm = new FormInterfaceTableManager();
-            DialogResult dialogResult = frm.ShowDialog();
+            frm.ShowDialog();
         }
 
         private void Form1_Shown(object sender, EventArgs e)

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for a face-recognition terminal (not available here): plays one terminal over HTTP
-against the running FaceServerManager, signing requests as Form1.GetSignParamSrc checks them.
+against the running FaceServerManager, signing requests as Form1.GetSign checks them.
 
 Usage: python3 terminal.py SN ENCRYPTKEY [PIN] [--url http://127.0.0.1:30000]
 Calls registerDevice, syncTime, getCmd, updateCmdResult (success for every command getCmd
