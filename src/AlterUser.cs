@@ -117,7 +117,7 @@ namespace FaceServerManager
             this.cbxSex.DisplayMember = "key";
             this.cbxSex.ValueMember = "value";
             this.cbxSex.DataSource = dtFillDt;
-            #endregion bb
+            #endregion
 
             // In add mode the ID comes from the database and the search button is hidden. A
             // temp.jpg from an earlier capture is shown only when hasPicture is set.
@@ -261,7 +261,7 @@ namespace FaceServerManager
                             // is also embedded as CommandID in the JSON body.
                             long commandID = clm.GetMaxComID();
                             command.ComID = commandID;
-                            command.DevID = int.Parse(dr["ID"].ToString()); ;
+                            command.DevID = int.Parse(dr["ID"].ToString());
                             command.UserID = userInfo.UserID;
                             command.ComType = GlobalHelper.dicComType["下发"].ToString();
                             command.State = GlobalHelper.dicComState["等待"].ToString();
@@ -302,7 +302,7 @@ namespace FaceServerManager
                         // A line looks like "12^Name^IDNum^0^GroupA". The fields are joined with
                         // "^", so a value holding "^" would shift the fields after it.
                         string scriptstr = UserID + "^" + userInfo.UserName + "^" + userInfo.IdentityID + "^" + userInfo.Sex+"^"+groupName;
-                        byte[] bbb = code.GetBytes(scriptstr + Environment.NewLine);
+                        byte[] lineBytes = code.GetBytes(scriptstr + Environment.NewLine);
                         try
                         {
                           fs = File.OpenWrite(path + "configure.txt");
@@ -311,7 +311,7 @@ namespace FaceServerManager
                           // the first bytes.
                           fs.Position = fs.Length;
                           //写入该字节数组
-                          fs.Write(bbb, 0, bbb.Length);
+                          fs.Write(lineBytes, 0, lineBytes.Length);
                         }
                         catch (Exception ex)
                         {
@@ -375,7 +375,7 @@ namespace FaceServerManager
                             CommandListInfo command = new CommandListInfo();
                             long commandID = clm.GetMaxComID();
                             command.ComID = commandID;
-                            command.DevID = int.Parse(dr["ID"].ToString()); ;
+                            command.DevID = int.Parse(dr["ID"].ToString());
                             command.UserID = userInfo.UserID;
                             command.ComType = GlobalHelper.dicComType["下发"].ToString();
                             command.State = GlobalHelper.dicComState["等待"].ToString();
@@ -409,7 +409,7 @@ namespace FaceServerManager
                         // one.
                         GlobalHelper.delete_txt(path + "configure.txt", UserID + "^", code);
                         string scriptstr = UserID + "^" + userInfo.UserName + "^" + userInfo.IdentityID + "^" + userInfo.Sex + "^" + groupName;
-                        byte[] bbb = code.GetBytes(scriptstr + Environment.NewLine);
+                        byte[] lineBytes = code.GetBytes(scriptstr + Environment.NewLine);
                         try
                         {
                             fs = File.OpenWrite(path + "configure.txt");
@@ -417,7 +417,7 @@ namespace FaceServerManager
                             // file's start.
                             fs.Position = fs.Length;
                             //写入该字节数组
-                            fs.Write(bbb, 0, bbb.Length);
+                            fs.Write(lineBytes, 0, lineBytes.Length);
                         }
                         catch (Exception ex)
                         {
@@ -456,9 +456,9 @@ namespace FaceServerManager
         /// <summary>
         /// 展示到picturebox(不占用文件）
         /// </summary>
-        /// <param name="pictureBox1"></param>
+        /// <param name="pictureBox"></param>
         /// <param name="filename"></param>
-        private void showPictBox(PictureBox pictureBox1, string filename)
+        private void showPictBox(PictureBox pictureBox, string filename)
         {
             // The image is copied into a new Bitmap and the stream-backed image is disposed, so
             // the file is not kept locked. Save and the shot button later overwrite temp.jpg and
@@ -471,7 +471,7 @@ namespace FaceServerManager
                     // Copying the image breaks its tie to the stream. The using block can then
                     // close the file while the PictureBox keeps a usable image.
                     Image newImage = new Bitmap(temp);
-                    pictureBox1.Image = newImage;
+                    pictureBox.Image = newImage;
                     temp.Dispose();
                 }
             }
@@ -482,12 +482,12 @@ namespace FaceServerManager
         {
             // OpenFileDialog needs a single-threaded apartment, so the dialog is run on a new
             // thread set to STA before it starts.
-            Thread thread = new Thread(InvokeMethod);
+            Thread thread = new Thread(PickPhoto);
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
         }
 
-        private void InvokeMethod()
+        private void PickPhoto()
         {
             string photoName = "temp";
             //选择照片路径和工作路径
@@ -631,7 +631,7 @@ namespace FaceServerManager
                 }
                 else
                 {
-                    string filepath = subPath + "\\" + "temp.jpg"; ;
+                    string filepath = subPath + "\\" + "temp.jpg";
                     if (tbxSUID.Text.Trim() != "")
                     {
                         filepath = subPath + "\\" + tbxSUID.Text.Trim()+ ".jpg";
