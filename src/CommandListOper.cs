@@ -24,9 +24,9 @@ namespace FaceServerManager
         {
             string access = ConfigurationManager.ConnectionStrings["connString"].ConnectionString;
             // Inserts GlobalHelper.Path_Data directly after "Source=" in the configured string.
-            // For example, "Data Source=db.mdb" with a Path_Data of "C:\app\" becomes "Data
-            // Source=C:\app\db.mdb". This is recomputed from configuration on every call, so
-            // repeated calls do not stack the path.
+            // Path_Data is the data file's full path, so the empty "Data Source=" of App.config
+            // becomes "Data Source=<program folder>\FaceData.accdb". This is recomputed from
+            // configuration on every call, so repeated calls do not stack the path.
             SqlHelper.connString = access.Insert(access.LastIndexOf("Source=") + 7, GlobalHelper.Path_Data);
             AccessHelper.connString = access.Insert(access.LastIndexOf("Source=") + 7, GlobalHelper.Path_Data);
         }
@@ -98,14 +98,13 @@ namespace FaceServerManager
             {
                 sql += " and UserID = " + UserID;
             }
-            DataTable dt = null;
             if (UseingDB == 0)
             {
-                return dt = AccessHelper.GetTable(sql, oleParas.ToArray());
+                return AccessHelper.GetTable(sql, oleParas.ToArray());
             }
             else
             {
-                return dt = SqlHelper.GetTable(sql, sqlParas.ToArray());
+                return SqlHelper.GetTable(sql, sqlParas.ToArray());
             }
         }
 
@@ -120,14 +119,13 @@ namespace FaceServerManager
             // ComID is a long, so formatting it into the text cannot inject SQL. No match gives an
             // empty table.
             string sql = string.Format("select * from Commandlist where ComID={0} ", ComID);
-            DataTable dt = null;
             if (UseingDB == 0)
             {
-                return dt = AccessHelper.GetTable(sql);
+                return AccessHelper.GetTable(sql);
             }
             else
             {
-                return dt = SqlHelper.GetTable(sql);
+                return SqlHelper.GetTable(sql);
             }
         }
 
@@ -157,8 +155,7 @@ namespace FaceServerManager
                     new OleDbParameter("@CommandContent",commandListInfo.CommandContent)
                 };
 
-                // Returns 0 on any insert failure, for example a duplicate key, because
-                // ExecuteNonQuery swallows exceptions.
+                // A failed insert, for example a duplicate key, throws to the caller.
                 return AccessHelper.ExecuteNonQuery(sql, paras);
             }
             else

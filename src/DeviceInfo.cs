@@ -95,10 +95,6 @@ namespace FaceServerManager
         /// </summary>
         private int commandcount;
 
-        /// <summary>
-        /// Stored as a plain int with no range check here; zero or negative values are accepted as
-        /// given.
-        /// </summary>
         public int CommandCount
         {
             get { return commandcount; }
@@ -121,9 +117,6 @@ namespace FaceServerManager
         /// </summary>
         private int uploadattpic;
 
-        /// <summary>
-        /// Held as an int flag rather than a bool.
-        /// </summary>
         public int UploadAttPic
         {
             get { return uploadattpic; }
@@ -174,9 +167,6 @@ namespace FaceServerManager
         /// </summary>
         private String administratorpsw;
 
-        /// <summary>
-        /// Kept as an ordinary string property, with no transformation in this class.
-        /// </summary>
         public String AdministratorPsw
         {
             get { return administratorpsw; }
@@ -212,9 +202,6 @@ namespace FaceServerManager
         /// </summary>
         private int attendancetime;
 
-        /// <summary>
-        /// The unit is not stated here, unlike TransInterval, which is given in seconds.
-        /// </summary>
         public int AttendanceTime
         {
             get { return attendancetime; }

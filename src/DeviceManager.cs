@@ -19,8 +19,7 @@ namespace FaceServerManager
         /// <returns>Information of device</returns>
         public DataTable SelectDevTable(string SN = "", string State ="")
         {
-            DataTable dt = deviceOper.SelectDev(SN, State);
-            return dt;
+            return deviceOper.SelectDev(SN, State);
         }
 
         /// <summary>

@@ -31,7 +31,6 @@ namespace FaceServerManager
         {
             GetSqlConnectionString();
             string sql = string.Format("select * from Device where SN like @SN and State  like @State");
-            DataTable dt = null;
             if (UseingDB == 0)
             {
                 // The parameters are in the order SN then State, matching the SQL, because Access
@@ -40,7 +39,7 @@ namespace FaceServerManager
                 new OleDbParameter("@SN","%" + SN + "%"),
                 new OleDbParameter("@State","%" + State + "%")
             };
-                return dt = AccessHelper.GetTable(sql, paras);
+                return AccessHelper.GetTable(sql, paras);
             }
             else
             {
@@ -48,7 +47,7 @@ namespace FaceServerManager
                 new SqlParameter("@SN","%" + SN + "%"),
                 new SqlParameter("@State","%" + State + "%")
             };
-                return dt = SqlHelper.GetTable(sql, paras);
+                return SqlHelper.GetTable(sql, paras);
             }
         }
         /// <summary>
@@ -125,10 +124,8 @@ namespace FaceServerManager
                                          new OleDbParameter("@AutoUpdateTime",Devinfo.AutoUpdateTime),
                                      };
 
-                // The insert's row count is not checked. If the insert fails (0 rows), Max(ID)
-                // still returns the highest existing ID, or throws on an empty table, because
-                // DBNull cannot convert to int.
-                int i = AccessHelper.ExecuteNonQuery(sql, paras);
+                // The insert's row count is not checked; a failed insert throws to the caller.
+                AccessHelper.ExecuteNonQuery(sql, paras);
                 return Convert.ToInt32(AccessHelper.ExcuteScalarSQL(selectsql));
             }
             else
@@ -304,8 +301,8 @@ namespace FaceServerManager
         public int UpdateDevRecordIndex(int devid, long index)
         {
             // Stores exactly the given index as the last record number. For example, after records
-            // up to 120 the value stored is 120, and the next expected record is 121. Unlike the
-            // other methods here, this one does not refresh the connection string first; it relies
+            // up to 120 the value stored is 120, and the next expected record is 121. Like
+            // GetDevRecordIndex, this one does not refresh the connection string first; it relies
             // on an earlier call having set it.
             string sql = "update Device set RecordIndex=" + index + " where id=" + devid;//直接保存最后编号，不默认+1
             if (UseingDB == 0)
@@ -330,13 +327,11 @@ namespace FaceServerManager
             string sql = "select RecordIndex from Device where ID=" + devid;
             if (UseingDB == 0)
             {
-                long index = Convert.ToInt64(AccessHelper.ExcuteScalarSQL(sql));
-                return index;
+                return Convert.ToInt64(AccessHelper.ExcuteScalarSQL(sql));
             }
             else
             {
-                long index = Convert.ToInt64(SqlHelper.ExcuteScalarSQL(sql));
-                return index;
+                return Convert.ToInt64(SqlHelper.ExcuteScalarSQL(sql));
             }
         }
     }

@@ -3,7 +3,7 @@ using System;
 namespace FaceServerManager
 {
     /// <summary>
-    /// Mail server settings and the message to send, stored as one record identified by ID.
+    /// Mail server settings and the message to send.
     /// </summary>
     class EmailInfo
     {

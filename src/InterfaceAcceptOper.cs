@@ -38,17 +38,16 @@ namespace FaceServerManager
             // The newest visits come first. The default "" matches every row whose DevSN is not
             // NULL.
             string sql = "select * from InterfaceAcceptTabel where DevSN like @DevSN order by visittime desc";
-            DataTable dt = null;
             if (UseingDB == 0)
             {
                 OleDbParameter[] paras = { new OleDbParameter("@DevSN", "%" + DevSN + "%") };
-                return dt = AccessHelper.GetTable(sql, paras);
+                return AccessHelper.GetTable(sql, paras);
 
             }
             else
             {
                 SqlParameter[] paras = { new SqlParameter("@DevSN", "%" + DevSN + "%") };
-                return dt = SqlHelper.GetTable(sql, paras);
+                return SqlHelper.GetTable(sql, paras);
             }
         }
 

@@ -16,9 +16,9 @@ namespace FaceServerManager
     {
 
         /// <summary>
-        /// Builds each connection string by inserting a folder right after the last "Source=" in
-        /// the configured entry. For example, "Data Source=face.mdb" with a folder of "data\" gives
-        /// "Data Source=data\face.mdb". The SQL Server and Access helpers receive the same string.
+        /// Builds each connection string by inserting the data file's full path right after the last
+        /// "Source=" in the configured entry, so the empty "Data Source=" of App.config ends with the
+        /// program folder's FaceData.accdb. The SQL Server and Access helpers receive the same string.
         /// </summary>
         public void GetSqlConnectionString()
         {
@@ -86,8 +86,6 @@ namespace FaceServerManager
             sql = sql + string.Format(System.Globalization.CultureInfo.InvariantCulture, " and a.Temperature between {0} and {1}", temperup, temperdown);
             sql = sql + " order by RecordTime desc";
 
-            DataTable dt = null;
-
             if (UseingDB == 0)
             {
                 // OleDb binds parameters by position, not by name. They are added in the order the
@@ -100,7 +98,7 @@ namespace FaceServerManager
                 {
                     parameters.Add(new OleDbParameter("@UserName", "%" + Name + "%"));
                 }
-                return dt = AccessHelper.GetTable(sql, parameters.ToArray());
+                return AccessHelper.GetTable(sql, parameters.ToArray());
             }
             else
             {
@@ -113,7 +111,7 @@ namespace FaceServerManager
                 {
                     parameters.Add(new SqlParameter("@UserName", "%" + Name + "%"));
                 }
-                return dt = SqlHelper.GetTable(sql, parameters.ToArray());
+                return SqlHelper.GetTable(sql, parameters.ToArray());
             }
         }
         //插入RecordLog记录
@@ -231,12 +229,7 @@ namespace FaceServerManager
             // Every row of tableWork_attendance is returned, with no filter.
             GetSqlConnectionString();
             string strSql = string.Format("SELECT * FROM tableWork_attendance");
-            DataTable dt = new DataTable();
-            DataSet dataSet;
-            
-            dataSet = SqliteHelper.ExecDataSet("SELECT * FROM tableWork_attendance");
-            dt = dataSet.Tables[0];
-            return dt;
+            return SqliteHelper.ExecDataSet(strSql).Tables[0];
         }
 
         //查询时间管理
@@ -244,14 +237,13 @@ namespace FaceServerManager
         {
             GetSqlConnectionString();
             string strSql = string.Format("Select * from timetable");
-            DataTable dt = null;
             if (UseingDB == 0)
             {
-                return dt = AccessHelper.GetTable(strSql);
+                return AccessHelper.GetTable(strSql);
             }
             else
             {
-                return dt = SqlHelper.GetTable(strSql);
+                return SqlHelper.GetTable(strSql);
             }
         }
         //插入时间管理条件
@@ -319,7 +311,6 @@ namespace FaceServerManager
             {
                 strSql += " and FieldName=@FieldName";
             }
-            DataTable dt = null;
             if (UseingDB == 0)
             {
                 // The table parameter comes before the field parameter, matching the placeholder
@@ -327,14 +318,14 @@ namespace FaceServerManager
                 OleDbParameter[] parameters = FieldName != ""
                     ? new OleDbParameter[] { new OleDbParameter("@TableName", TableName), new OleDbParameter("@FieldName", FieldName) }
                     : new OleDbParameter[] { new OleDbParameter("@TableName", TableName) };
-                return dt = AccessHelper.GetTable(strSql, parameters);
+                return AccessHelper.GetTable(strSql, parameters);
             }
             else
             {
                 SqlParameter[] parameters = FieldName != ""
                     ? new SqlParameter[] { new SqlParameter("@TableName", TableName), new SqlParameter("@FieldName", FieldName) }
                     : new SqlParameter[] { new SqlParameter("@TableName", TableName) };
-                return dt = SqlHelper.GetTable(strSql, parameters);
+                return SqlHelper.GetTable(strSql, parameters);
             }
         }
         //插入自定义字段属性

@@ -38,7 +38,6 @@ namespace FaceServerManager
             {
                 strSql = strSql + " and ID  =" + ID;
             }
-            DataTable dt = null;
 
             if (UseingDB == 0)
             {
@@ -48,9 +47,9 @@ namespace FaceServerManager
                     OleDbParameter[] parameters = {
                         new OleDbParameter("@GroupName", "%" + GroupName + "%")
                     };
-                    return dt = AccessHelper.GetTable(strSql, parameters);
+                    return AccessHelper.GetTable(strSql, parameters);
                 }
-                return dt = AccessHelper.GetTable(strSql);
+                return AccessHelper.GetTable(strSql);
             }
             else
             {
@@ -59,9 +58,9 @@ namespace FaceServerManager
                     SqlParameter[] parameters = {
                         new SqlParameter("@GroupName", "%" + GroupName + "%")
                     };
-                    return dt = SqlHelper.GetTable(strSql, parameters);
+                    return SqlHelper.GetTable(strSql, parameters);
                 }
-                return dt = SqlHelper.GetTable(strSql);
+                return SqlHelper.GetTable(strSql);
             }
         }
 

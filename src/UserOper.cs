@@ -33,9 +33,9 @@ namespace FaceServerManager
        {
            string connstring;
            connstring = System.Configuration.ConfigurationManager.ConnectionStrings["connString"].ConnectionString;
-           // Inserts GlobalHelper.Path_Data right after the last "Source=" (7 characters). For
-           // example, "Data Source=faces.mdb" with Path_Data "C:\App\" becomes "Data
-           // Source=C:\App\faces.mdb".
+           // Inserts GlobalHelper.Path_Data, the data file's full path, right after the last
+           // "Source=" (7 characters), so the empty "Data Source=" of App.config becomes "Data
+           // Source=<program folder>\FaceData.accdb".
            connstring = connstring.Insert(connstring.LastIndexOf("Source=") + 7, GlobalHelper.Path_Data);
            SqlHelper .connString = connstring;
            AccessHelper.connString = connstring;
@@ -99,17 +99,16 @@ namespace FaceServerManager
            if (UserID != 0) strsql = strsql + " and UserID  =" + UserID;
            if (GroupID != 0) strsql = strsql + " and a.GroupID =" + GroupID;
            strsql = strsql + " order by a.UserID ";
-           DataTable table = null;
            if (UseingDB == 0)
            {
                // With no name filter the list is empty and an empty typed array is passed.
                OleDbParameter[] p = (OleDbParameter[])myparameterlist.ToArray(typeof(OleDbParameter));
-               return table = AccessHelper.GetTable(strsql, p);
+               return AccessHelper.GetTable(strsql, p);
            }
            else
            {
                SqlParameter[] p = (SqlParameter[])myparameterlist.ToArray(typeof(SqlParameter));
-               return table = SqlHelper.GetTable(strsql, p);
+               return SqlHelper.GetTable(strsql, p);
            }
 
        }
@@ -124,14 +123,13 @@ namespace FaceServerManager
            // A UserID of 0 returns every user who is not banned.
            if (UserID != 0) strsql = strsql + " and UserID  =" + UserID;
 
-           DataTable table = null;
            if (UseingDB == 0)
            {
-               return table = AccessHelper.GetTable(strsql);
+               return AccessHelper.GetTable(strsql);
            }
            else
            {
-               return table = SqlHelper.GetTable(strsql);
+               return SqlHelper.GetTable(strsql);
            }
        }
 
@@ -159,19 +157,19 @@ namespace FaceServerManager
        {
            GetSqlConnectionString();
            string strsql = string.Format("select [UserID] from [UserInfo] where UserName=@Name");
-           int MaxId = 0;
+           int userId = 0;
            if (UseingDB == 0)
            {
                OleDbParameter[] p = { new OleDbParameter("@Name", Name) };
-               MaxId = Convert.ToInt32(AccessHelper.ExcuteScalarSQL(strsql, p));
+               userId = Convert.ToInt32(AccessHelper.ExcuteScalarSQL(strsql, p));
            }
            else
            {
                SqlParameter[] sp = { new SqlParameter("@Name", Name) };
-               MaxId = Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql, sp));
+               userId = Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql, sp));
            }
 
-           return MaxId;
+           return userId;
        }
 
 
@@ -307,8 +305,7 @@ namespace FaceServerManager
                AccessHelper.ExecuteNonQuery(strsql, p);
                // Max(ID) is the new row only if no other insert into SendState4Face happens
                // between these two calls.
-               int iD1 = Convert.ToInt32(AccessHelper.ExcuteScalarSQL(strsql1));
-               return iD1;
+               return Convert.ToInt32(AccessHelper.ExcuteScalarSQL(strsql1));
            }
            else
            {
@@ -319,8 +316,7 @@ namespace FaceServerManager
                                        };
 
                SqlHelper.ExecuteNonQuery(strsql, p);
-               int iD1 = Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql1));
-               return iD1;
+               return Convert.ToInt32(SqlHelper.ExcuteScalarSQL(strsql1));
            }
 
            
@@ -550,16 +546,15 @@ namespace FaceServerManager
                else myparameterlist.Add(new SqlParameter("@IsSend", IsSend ?? ""));
            }
 
-           DataTable table = null;
            if (UseingDB == 0)
            {
                OleDbParameter[] p = (OleDbParameter[])myparameterlist.ToArray(typeof(OleDbParameter));
-               return table = AccessHelper.GetTable(strsql, p);
+               return AccessHelper.GetTable(strsql, p);
            }
            else
            {
                SqlParameter[] p = (SqlParameter[])myparameterlist.ToArray(typeof(SqlParameter));
-               return table = SqlHelper.GetTable(strsql, p);
+               return SqlHelper.GetTable(strsql, p);
            }
        }
 
