@@ -28,13 +28,13 @@ namespace FaceServerManager
             {
                 // Only a first column named exactly "ID" is renamed to lower-case "id" in the
                 // header. Other header names are written as they are, without quoting.
-                if (i==0 && dt.Columns[i].ColumnName.ToString()=="ID")
+                if (i==0 && dt.Columns[i].ColumnName=="ID")
                 {
                     data += "id";
                 }
                 else
                 {
-                    data += dt.Columns[i].ColumnName.ToString();
+                    data += dt.Columns[i].ColumnName;
                 }
                 if (i < dt.Columns.Count - 1)
                 {
@@ -74,13 +74,11 @@ namespace FaceServerManager
         /// <param name="fileName">CSV 绝对路径</param>
         public static void ExportToCSV(DataGridView dgv, String fileName)
         {
-            string strHeaderText = "";
-
-            String saveFileName = fileName;
+            string line = "";
 
             // Despite the name this writes tab-separated UTF-16 text, and every field is wrapped
             // in quotes.
-            StreamWriter sw = new StreamWriter(saveFileName, false, System.Text.Encoding.Unicode);
+            StreamWriter sw = new StreamWriter(fileName, false, System.Text.Encoding.Unicode);
 
             //首先将列头的名字写入CSV文件    
 
@@ -88,25 +86,25 @@ namespace FaceServerManager
             {
                 if (column.Visible)
                 {
-                    strHeaderText = strHeaderText + "\"" + column.HeaderText.Trim().Replace("\"", "\"\"") + "\"\t";
+                    line = line + "\"" + column.HeaderText.Trim().Replace("\"", "\"\"") + "\"\t";
                 }
             }
            
             // This drops the trailing tab. If no column is visible, the string stays empty.
-            strHeaderText = strHeaderText.Substring(0, Math.Max(0, strHeaderText.Length - 1));
-            sw.WriteLine(strHeaderText);
+            line = line.Substring(0, Math.Max(0, line.Length - 1));
+            sw.WriteLine(line);
             sw.Flush();            
 
             foreach (DataGridViewRow row in dgv.Rows)
             {
-                strHeaderText = "";
+                line = "";
                 foreach (DataGridViewCell cell in row.Cells)//遍历这个datagridview中的单元格    
                 {
                     if (cell.Visible)
                     {
                         if (cell.Value == null)
                         {
-                            strHeaderText = strHeaderText + "\t";
+                            line = line + "\t";
                         }
                         else
                         {
@@ -116,18 +114,18 @@ namespace FaceServerManager
                             // This keeps a spreadsheet from showing them in scientific notation.
                             if (Int64.TryParse(cell.Value.ToString(), out temp) && cell.Value.ToString().Length>=12)
                             {
-                                strHeaderText = strHeaderText + "\"\t" + cell.Value.ToString().Trim().Replace("\"", "\"\"") + "\"\t";
+                                line = line + "\"\t" + cell.Value.ToString().Trim().Replace("\"", "\"\"") + "\"\t";
                             }
                             else
                             {
-                                strHeaderText = strHeaderText + "\"" + cell.Value.ToString().Trim().Replace("\"", "\"\"") + "\"\t";
+                                line = line + "\"" + cell.Value.ToString().Trim().Replace("\"", "\"\"") + "\"\t";
                             }
                         }
                     }
                 }
                 // Each row keeps its trailing tab, unlike the header row, so rows have one more
                 // separator than the header.
-                sw.WriteLine(strHeaderText);
+                sw.WriteLine(line);
                 sw.Flush();
             }
             sw.Close();

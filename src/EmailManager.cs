@@ -41,43 +41,42 @@ namespace FaceServerManager
 
             List<string> ccReceivers = new List<string>();
             ccReceivers.Add("autotest@mail.example"); //抄送人
-                MailMessage mMailMessage = new MailMessage();
-                foreach (String receiver in mReceivers)
-                {
-                    mMailMessage.To.Add(receiver);
-                }
-                foreach (String receiver in ccReceivers)//当前抄送人
-                {
-                    mMailMessage.CC.Add(receiver);
-                }
-                string mSender = "autotest@mail.example"; //发送人地址
-                mMailMessage.From = new MailAddress(mSender, "AutoEmail", System.Text.Encoding.UTF8);//这个是收件箱显示的发件人地址
-                mMailMessage.Subject = "这是测试邮件"; //邮件主题
-                mMailMessage.SubjectEncoding = System.Text.Encoding.UTF8; // 主题编码格式
-                mMailMessage.Body = "邮件内容"; //邮件内容
-                mMailMessage.BodyEncoding = System.Text.Encoding.UTF8; //邮件编码格式
-                mMailMessage.IsBodyHtml = false; //设置true，表示内容是否以html格式发送
-                mMailMessage.Priority = MailPriority.High; //邮件优先级
+            MailMessage message = new MailMessage();
+            foreach (String receiver in mReceivers)
+            {
+                message.To.Add(receiver);
+            }
+            foreach (String receiver in ccReceivers)//当前抄送人
+            {
+                message.CC.Add(receiver);
+            }
+            string mSender = "autotest@mail.example"; //发送人地址
+            message.From = new MailAddress(mSender, "AutoEmail", System.Text.Encoding.UTF8);//这个是收件箱显示的发件人地址
+            message.Subject = "这是测试邮件"; //邮件主题
+            message.SubjectEncoding = System.Text.Encoding.UTF8; // 主题编码格式
+            message.Body = "邮件内容"; //邮件内容
+            message.BodyEncoding = System.Text.Encoding.UTF8; //邮件编码格式
+            message.IsBodyHtml = false; //设置true，表示内容是否以html格式发送
+            message.Priority = MailPriority.High; //邮件优先级
 
-                SmtpClient client = new SmtpClient();
-                client.Host = "localhost";
-                object userState = mMailMessage;
-                try
-                {
-                    // Send blocks until the server accepts or rejects the message, so a failed
-                    // send reaches the catch instead of the success box.
-                    client.Send(mMailMessage);
-                    MessageBox.Show("发送成功");
-                }
-                catch (SmtpException ex)
-                {
-                    MessageBox.Show(ex.Message, "发送邮件出错");
-                }
-                finally
-                {
-                    client.Dispose();
-                    mMailMessage.Dispose();
-                }
+            SmtpClient client = new SmtpClient();
+            client.Host = "localhost";
+            try
+            {
+                // Send blocks until the server accepts or rejects the message, so a failed
+                // send reaches the catch instead of the success box.
+                client.Send(message);
+                MessageBox.Show("发送成功");
+            }
+            catch (SmtpException ex)
+            {
+                MessageBox.Show(ex.Message, "发送邮件出错");
+            }
+            finally
+            {
+                client.Dispose();
+                message.Dispose();
+            }
         }
 
         /// <summary>
@@ -170,11 +169,11 @@ namespace FaceServerManager
                     if (mEnablePwdAuthentication)
                     {
 
-                        System.Net.NetworkCredential nc1 = new System.Net.NetworkCredential(mSenderUsername, mSenderPassword);
+                        System.Net.NetworkCredential credential = new System.Net.NetworkCredential(mSenderUsername, mSenderPassword);
                         // With password checking on, the credential is tied to the NTLM scheme for
                         // this host and port. Otherwise a plain credential is used, even when the
                         // username is empty.
-                        mSmtpClient.Credentials = nc1.GetCredential(mSmtpClient.Host, mSmtpClient.Port, "NTLM");
+                        mSmtpClient.Credentials = credential.GetCredential(mSmtpClient.Host, mSmtpClient.Port, "NTLM");
                     
                     }
                     else

@@ -64,7 +64,7 @@ namespace FaceServerManager
                     // data column j always lines up with table column j.
                     for (int i = 0; i < header.LastCellNum; i++)
                     {
-                        object obj = GetValueType(header.GetCell(i));
+                        object obj = GetCellValue(header.GetCell(i));
                         if (obj == null || obj.ToString() == string.Empty)
                         {
                             // A blank header gets a name such as "Columns3" built from its index.
@@ -95,7 +95,7 @@ namespace FaceServerManager
                                 hasValue = false;
                                 break;
                             }
-                            dr[j] = GetValueType(sheet.GetRow(i).GetCell(j));
+                            dr[j] = GetCellValue(sheet.GetRow(i).GetCell(j));
                             if (dr[j] != null && dr[j].ToString() != string.Empty)
                             {
                                 hasValue = true;
@@ -128,7 +128,7 @@ namespace FaceServerManager
         /// Maps a cell to a plain value. Blank and missing cells give null. Formulas give their
         /// text with a leading "=", not the computed result.
         /// </summary>
-        private static object GetValueType(ICell cell)
+        private static object GetCellValue(ICell cell)
         {
             if (cell == null)
                 return null;
@@ -238,22 +238,22 @@ namespace FaceServerManager
                 {
                     IRow row1 = sheet.CreateRow(i + 1);
                     int j = 0;
-                    int rowindex = 0;
+                    int colIndex = 0;
                     while (j < dgv.Columns.Count)
                     {
                         // Data visibility is tested per cell, while the header tests the column.
                         if (dgv.Rows[i].Cells[j].Visible)
                         {
-                            ICell cell = row1.CreateCell(rowindex);
+                            ICell cell = row1.CreateCell(colIndex);
                             string type = "System.String";
                             if (dgv.Columns[j].ValueType != null)
                             {
-                                type = dgv.Columns[j].ValueType.FullName.ToString();
+                                type = dgv.Columns[j].ValueType.FullName;
                             }
                             else { j++; continue; }
                             // An empty cell, such as one on the blank new-row line, gives empty text.
                             SetCell(workbook, cell, type, Convert.ToString(dgv.Rows[i].Cells[j].Value));
-                            rowindex++;
+                            colIndex++;
                         }
                         j++;
                     }
@@ -357,7 +357,7 @@ namespace FaceServerManager
                     }
 
                     // The two attendance headers are appended after the visible columns. They only
-                    // line up with the data when the grid has dgv_recordtime, because otherwise
+                    // line up with the data when the grid has dgv_RecordTime, because otherwise
                     // the data rows get no such cells.
                     if (AttendanceModel)
                     {
@@ -372,7 +372,7 @@ namespace FaceServerManager
                     {
                         IRow row1 = sheet.CreateRow(i + 1);
                         int j = 0;
-                        int rowindex = 0;
+                        int colIndex = 0;
                         string picPathvalue = "";
                         string snValue = "";
 
@@ -397,13 +397,13 @@ namespace FaceServerManager
                                 string type = "System.String";
                                 if (dgv.Columns[j].ValueType != null)
                                 {
-                                    type = dgv.Columns[j].ValueType.FullName.ToString();
+                                    type = dgv.Columns[j].ValueType.FullName;
                                 }
-                                // This mirrors the header skip. rowindex is not advanced, so the
+                                // This mirrors the header skip. colIndex is not advanced, so the
                                 // following columns shift left just as they do in the header.
                                 if (!printPic && dgv.Columns[j].Name == "dgv_PicPath") { j++; continue; }
 
-                                ICell cell = row1.CreateCell(rowindex);
+                                ICell cell = row1.CreateCell(colIndex);
                                 // A photo cell is recognised by its column's type. The image
                                 // itself is reloaded from disk rather than taken from the grid.
                                 if (dgv.Columns[j] is DataGridViewImageColumn)
@@ -423,20 +423,20 @@ namespace FaceServerManager
                                         {
                                             var patriarch = (XSSFDrawing)sheet.CreateDrawingPatriarch();
                                             // The anchor covers exactly this one cell, from
-                                            // (rowindex, i+1) to (rowindex+1, i+2). It is inset 70
+                                            // (colIndex, i+1) to (colIndex+1, i+2). It is inset 70
                                             // and 10 units from the cell's top-left corner.
-                                            var anchor = new XSSFClientAnchor(70, 10, 0, 0, rowindex, i + 1, rowindex + 1, i + 2); var pict = (XSSFPicture)patriarch.CreatePicture(anchor, pictureIdx); //插入图片：
+                                            var anchor = new XSSFClientAnchor(70, 10, 0, 0, colIndex, i + 1, colIndex + 1, i + 2); var pict = (XSSFPicture)patriarch.CreatePicture(anchor, pictureIdx); //插入图片：
                                         }
                                         else if (fileExt == ".xls")
                                         {
                                             var patriarch = (HSSFPatriarch)sheet.CreateDrawingPatriarch();
-                                            var anchor = new HSSFClientAnchor(70, 10, 0, 0, rowindex, i + 1, rowindex + 1, i + 2);
+                                            var anchor = new HSSFClientAnchor(70, 10, 0, 0, colIndex, i + 1, colIndex + 1, i + 2);
                                             var pict = (HSSFPicture)patriarch.CreatePicture(anchor, pictureIdx);
                                         }
                                     }
 
                                     // 3072 / 256 = 12 characters wide for picture columns.
-                                    sheet.SetColumnWidth(rowindex, 3072);
+                                    sheet.SetColumnWidth(colIndex, 3072);
                                 }
                                 else
                                 {
@@ -446,9 +446,9 @@ namespace FaceServerManager
                                 // UTF-8 byte length plus one and is capped at 50 characters below.
                                 // Multi-byte text counts each byte, so a 4-character Chinese value
                                 // needs 13.
-                                int columnWidth = sheet.GetColumnWidth(rowindex) / 256;
+                                int columnWidth = sheet.GetColumnWidth(colIndex) / 256;
                                 IRow row2 = sheet.GetRow(i + 1);
-                                ICell cell2 = row2.GetCell(rowindex);
+                                ICell cell2 = row2.GetCell(colIndex);
                                 int length = Encoding.UTF8.GetBytes((cell2).ToString()).Length;
                                 //如果获取的列的宽度比每行值长度要小
                                 if (columnWidth < length + 1)
@@ -460,8 +460,8 @@ namespace FaceServerManager
                                 {
                                     columnWidth = 50;
                                 }
-                                sheet.SetColumnWidth(rowindex, columnWidth * 256);
-                                rowindex++;
+                                sheet.SetColumnWidth(colIndex, columnWidth * 256);
+                                colIndex++;
                             }
                             j++;
                         }
@@ -473,8 +473,8 @@ namespace FaceServerManager
                             // only place it correctly when the four bounds carry that same date.
                             // For example, a record at 08:30:45 on any day becomes 08:30 today.
                             DateTime recordtime = Convert.ToDateTime(Convert.ToDateTime(dgv.Rows[i].Cells["dgv_RecordTime"].Value).ToShortTimeString());
-                            ICell cell = row1.CreateCell(rowindex);
-                            ICell cell2 = row1.CreateCell(rowindex + 1);
+                            ICell cell = row1.CreateCell(colIndex);
+                            ICell cell2 = row1.CreateCell(colIndex + 1);
 
                             string type = "System.String";
                             string type2 = "System.Double";
@@ -595,22 +595,22 @@ namespace FaceServerManager
                                     ts = new TimeSpan(0, 0, 0);
                                 }
                             }
-                            // After this increment, rowindex - 1 is the status column and rowindex
+                            // After this increment, colIndex - 1 is the status column and colIndex
                             // is the hours column.
-                            rowindex++;
-                            columnWidth = sheet.GetColumnWidth(rowindex - 1) / 256;
+                            colIndex++;
+                            columnWidth = sheet.GetColumnWidth(colIndex - 1) / 256;
                             int length = Encoding.UTF8.GetBytes((cell).ToString()).Length;
                             //如果获取的列的宽度比每行值长度要小
                             if (columnWidth < length + 1)
                             {
                                 columnWidth = length + 1;
                             }
-                            sheet.SetColumnWidth(rowindex - 1, columnWidth * 256);
+                            sheet.SetColumnWidth(colIndex - 1, columnWidth * 256);
 
                             // The hours are rounded to two decimals as text and then written as a
                             // numeric cell.
                             SetCell(workbook, cell2, type2, ts.TotalHours.ToString("f2"));
-                            columnWidth = sheet.GetColumnWidth(rowindex) / 256;
+                            columnWidth = sheet.GetColumnWidth(colIndex) / 256;
 
                             length = Encoding.UTF8.GetBytes((cell2).ToString()).Length;
                             //如果获取的列的宽度比每行值长度要小
@@ -618,7 +618,7 @@ namespace FaceServerManager
                             {
                                 columnWidth = length + 1;
                             }
-                            sheet.SetColumnWidth(rowindex, columnWidth * 256);
+                            sheet.SetColumnWidth(colIndex, columnWidth * 256);
                         }
                         loadingHelper.UpdateLoadingScreen(i);
                     }
@@ -739,7 +739,7 @@ namespace FaceServerManager
                             // The first two columns are written as text. Every later column must
                             // hold integer text, since Convert.ToInt32 throws otherwise. That
                             // throw is caught below and the method returns false.
-                            if ((q) < 2)
+                            if (q < 2)
                             {
                                 cell.SetCellValue(dt.Rows[r][q].ToString());
                             }
