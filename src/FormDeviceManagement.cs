@@ -128,13 +128,13 @@ namespace FaceServerManager
             dgv_UploadAttPic2.DataPropertyName = "UploadAttPic";
             dgv_UploadAttPic2.DisplayMember = "UploadAttPicDesc";
             dgv_UploadAttPic2.ValueMember = "UploadAttPic";
-            System.Data.DataTable dataTablefalg = new System.Data.DataTable();
-            dataTablefalg.Columns.Add("UploadAttPic", typeof(string));
-            dataTablefalg.Columns.Add("UploadAttPicDesc", typeof(string));
-            dataTablefalg.Rows.Add("0", GlobalHelper.ChangeMessage("不上传", "No"));
-            dataTablefalg.Rows.Add("1", GlobalHelper.ChangeMessage("上传", "Yes"));
+            System.Data.DataTable dataTableUploadAttPic = new System.Data.DataTable();
+            dataTableUploadAttPic.Columns.Add("UploadAttPic", typeof(string));
+            dataTableUploadAttPic.Columns.Add("UploadAttPicDesc", typeof(string));
+            dataTableUploadAttPic.Rows.Add("0", GlobalHelper.ChangeMessage("不上传", "No"));
+            dataTableUploadAttPic.Rows.Add("1", GlobalHelper.ChangeMessage("上传", "Yes"));
             //绑定数据   
-            dgv_UploadAttPic2.DataSource = dataTablefalg;
+            dgv_UploadAttPic2.DataSource = dataTableUploadAttPic;
             // With no dropdown button and a read-only grid, the combo column only displays the
             // mapped text.
             dgv_UploadAttPic2.DisplayStyle = DataGridViewComboBoxDisplayStyle.Nothing;
@@ -401,7 +401,6 @@ namespace FaceServerManager
                 // queued next is then the only pending face work for it.
                 commandListManager2.DeleteCommandByDevIDofFaceType(devID, out msg);
 
-                RecordManager recordManager = new RecordManager();
                 if (GlobalHelper.IsOnLineModel)
                 {
                     CommandListInfo commandListInfo = new CommandListInfo();
@@ -467,7 +466,7 @@ namespace FaceServerManager
             LoadingHelper.loadBarmaxnum = dtUserList.Rows.Count;
             myLoad.ShowLoadingScreen();
             myLoad.UpdateLoadingScreen(0);
-            int platform = 0;
+            int userCount = 0;
             foreach (DataRow dr in dtUserList.Rows)
             {
                 string msg = "";
@@ -584,14 +583,14 @@ namespace FaceServerManager
                 }
 
                 //用户大于9999后，剩下的用户将下载失败，需要终止循环
-                if (platform >= 9999)
+                if (userCount >= 9999)
                 {
                     myLoad.CloseForm();
                     MessageBox.Show(GlobalHelper.ChangeMessage("设备最多可下载人脸10,000个，下发终止。", "The device can download up to 10000 faces, and the distribution is terminated"));
                     return;
                 }              
-                platform++;
-                myLoad.UpdateLoadingScreen(platform);
+                userCount++;
+                myLoad.UpdateLoadingScreen(userCount);
             }
             myLoad.CloseForm();
             MessageBox.Show(GlobalHelper.ChangeMessage("操作完成，等待设备下载所有人脸信息。", "Operation Completed,wait for the device to download all face information."));
@@ -660,7 +659,6 @@ namespace FaceServerManager
                 // dropped, then CLEAR_DATA is queued in online mode only.
                 commandListManager2.DeleteCommandByDevIDofFaceType(devID, out msg);
 
-                RecordManager recordManager = new RecordManager();
                 if(GlobalHelper.IsOnLineModel)
                 {
                     CommandListInfo commandListInfo = new CommandListInfo();
@@ -766,7 +764,6 @@ namespace FaceServerManager
             string msg = "";
 
             CommandListManager commandListManager = new CommandListManager();
-            RecordManager recordManager = new RecordManager();
             if (GlobalHelper.IsOnLineModel)
             {
                 CommandListInfo commandListInfo = new CommandListInfo();

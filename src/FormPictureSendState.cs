@@ -19,7 +19,7 @@ namespace FaceServerManager
         int recordCount = 0;//总记录数
         int pageCount = 0;  //总页数
         int pageSize = 100;   //每页显示记录数
-        int currentPage = 0; //当前记录下标
+        int currentPage = 0; //当前页码
         int currRowIndex = 0;   //当前行索引
         int currDisplayedRow = 0; //当前在屏幕显示的行索引
         private delegate void SettableCtlCallback(DataGridView ctl, DataTable dtTemp);
@@ -236,11 +236,8 @@ namespace FaceServerManager
                 return;
             }
 
-            string fx = this.dgvPicState.Columns[e.ColumnIndex].Name;//列名
-
             if (ColIndex == this.dgvPicState.Columns["dgv_Photo"].Index && RowIndex != -1)
             {
-                PictureBox showPhoto = new PictureBox();
                 string UserID = this.dgvPicState.Rows[RowIndex].Cells["dgv_UserID"].Value.ToString();
                 // Photos are looked up as facedata\<UserID>.jpg under the program folder. If the
                 // file is missing, the double-click does nothing.
