@@ -116,19 +116,19 @@ namespace FaceServerManager
         /// 设置控件可用状态
         /// </summary>
         /// <param name="ctl">控件</param>
-        /// <param name="bb">是否可用</param>
-        private delegate void EnableCtlCallback(Control ctl, bool bb = false);
+        /// <param name="enabled">是否可用</param>
+        private delegate void EnableCtlCallback(Control ctl, bool enabled = false);
 
-        private void EnableCtl(Control ctl, bool bb = false)
+        private void EnableCtl(Control ctl, bool enabled = false)
         {
             if (ctl.InvokeRequired)
             {
                 EnableCtlCallback d = new EnableCtlCallback(EnableCtl);
-                ctl.Invoke(d, new object[] { ctl, bb });
+                ctl.Invoke(d, new object[] { ctl, enabled });
             }
             else
             {
-                ctl.Enabled = bb;
+                ctl.Enabled = enabled;
             }
         }
 
@@ -158,8 +158,8 @@ namespace FaceServerManager
         private void InitializeGridView()
         {
             //获取设备列表
-            DeviceManager cameraManager = new DeviceManager();
-            DataTable dtSource = cameraManager.SelectDevTable("", "");
+            DeviceManager deviceManager = new DeviceManager();
+            DataTable dtSource = deviceManager.SelectDevTable("", "");
 
             DataRow row = dtSource.NewRow();
             row["ID"] = "0";
@@ -224,7 +224,7 @@ namespace FaceServerManager
 
             DataGridViewTextBoxColumn SN = new DataGridViewTextBoxColumn();
             SN.Name = "dgv_SN";
-            SN.HeaderText = GlobalHelper.ChangeMessage("设备编号", "Device SN"); ;
+            SN.HeaderText = GlobalHelper.ChangeMessage("设备编号", "Device SN");
             SN.DataPropertyName = "SN";
             SN.Width = 150;
             dgvUserRecord.Columns.Add(SN);
@@ -432,9 +432,9 @@ namespace FaceServerManager
                 TemperatureDown = (nudTemperatureDown.Value - 32) * 5 / 9;
             }
 
-            int chkSN = Convert.ToInt32(cbxDevSN.SelectedValue);
+            int devID = Convert.ToInt32(cbxDevSN.SelectedValue);
             int group = Convert.ToInt32(cbxUserGroup.SelectedValue);
-            DataTable dtSource = recordManager.SelectRecordTable(strStartDateTime, strEndDateTime, strUserName, chkSN, userId, group, TemperatureUp, TemperatureDown);
+            DataTable dtSource = recordManager.SelectRecordTable(strStartDateTime, strEndDateTime, strUserName, devID, userId, group, TemperatureUp, TemperatureDown);
 
             fenye(dtSource, 0);
         }
@@ -451,10 +451,8 @@ namespace FaceServerManager
             if (rwoindex == -1 || colindex == -1)
                 return;
 
-            string str = dgvUserRecord.Columns[e.ColumnIndex].Name;
             if (colindex == dgvUserRecord.Columns["dgv_PicPath"].Index && rwoindex != -1)
             {
-                PictureBox picTemp = new PictureBox();
                 string RecordID = dgvUserRecord.Rows[rwoindex].Cells["dgv_RecordID"].Value.ToString();
                 string str_sn = dgvUserRecord.Rows[rwoindex].Cells["dgv_SN"].Value.ToString();
                 string picpath = Application.StartupPath + "\\Record\\" + str_sn + "\\" + RecordID + ".jpg";
@@ -492,13 +490,10 @@ namespace FaceServerManager
 
                     foreach (DataGridViewColumn col in dgvtemp.Columns)
                     {
-                        Predicate<TableColumnsInfo> match = null;
-                        TableColumnsInfo tableinfo = new TableColumnsInfo();
-                        match = (s) => { return s.ColumnsName == col.HeaderText; };
-                        tableinfo = tempColumnsIfnfos.Find(match);
+                        TableColumnsInfo tableinfo = tempColumnsIfnfos.Find(s => s.ColumnsName == col.HeaderText);
                         if (tableinfo != null)
                         {
-                            col.Visible = tableinfo.IsVisible == 0 ? false : true;
+                            col.Visible = tableinfo.IsVisible != 0;
                         }
                     }
                 }
@@ -547,14 +542,14 @@ namespace FaceServerManager
 
                 if (dgvUserRecord.SortedColumn != null)
                 {
-                    string a = dgvUserRecord.SortedColumn.Name;
+                    string sortedColumnName = dgvUserRecord.SortedColumn.Name;
                     if (dgvUserRecord.SortedColumn.HeaderCell.SortGlyphDirection.ToString() == ListSortDirection.Descending.ToString())
                     {
-                        dgvtemp.Sort(dgvtemp.Columns[a], ListSortDirection.Descending);
+                        dgvtemp.Sort(dgvtemp.Columns[sortedColumnName], ListSortDirection.Descending);
                     }
                     else
                     {
-                        dgvtemp.Sort(dgvtemp.Columns[a], ListSortDirection.Ascending);
+                        dgvtemp.Sort(dgvtemp.Columns[sortedColumnName], ListSortDirection.Ascending);
                     }
                 }
 
@@ -583,7 +578,7 @@ namespace FaceServerManager
                         bool pic = cbxExportPic.Checked;
 
                         string extName = Path.GetExtension(flname).ToLower();
-                        if (extName.ToLower() == ".csv")
+                        if (extName == ".csv")
                         {
                             dgvtemp.Columns["dgv_PicPath"].Visible = false;
 
@@ -649,42 +644,39 @@ namespace FaceServerManager
 
                     foreach (DataGridViewColumn col in dgvtemp.Columns)
                     {
-                        Predicate<TableColumnsInfo> match = null;
-                        TableColumnsInfo tableinfo = new TableColumnsInfo();
-                        match = (s) => { return s.ColumnsName == col.HeaderText; };
-                        tableinfo = tempColumnsIfnfos.Find(match);
+                        TableColumnsInfo tableinfo = tempColumnsIfnfos.Find(s => s.ColumnsName == col.HeaderText);
                         if (tableinfo != null)
                         {
-                            col.Visible = tableinfo.IsVisible == 0 ? false : true;
+                            col.Visible = tableinfo.IsVisible != 0;
                         }
                     }
                 }
 
                 recorddtSource.TableName = "recorddtSource";
 
-                var t = from p in recorddtSource.AsEnumerable()
+                var firstPerDay = from p in recorddtSource.AsEnumerable()
                         where p.Field<int>("UserID") > 0
-                        group p by new { t1 = p.Field<int>("UserID"), t2 = p.Field<DateTime>("RecordTime").Date.ToString("yyyy-MM-dd") } into m
+                        group p by new { UserID = p.Field<int>("UserID"), Date = p.Field<DateTime>("RecordTime").Date.ToString("yyyy-MM-dd") } into m
                         select new
                         {
-                            UserID = m.Key.t1,
-                            date = m.Key.t2,
+                            UserID = m.Key.UserID,
+                            date = m.Key.Date,
                             RecordTime = m.Min(n => n.Field<DateTime>("RecordTime"))
                         };
 
-                DataTable dtF = ChangeTable.ToDataTable(t.ToList());
+                DataTable dtF = ChangeTable.ToDataTable(firstPerDay.ToList());
 
-                var t2 = from p in recorddtSource.AsEnumerable()
+                var lastPerDay = from p in recorddtSource.AsEnumerable()
                          where p.Field<int>("UserID") > 0
-                         group p by new { t1 = p.Field<int>("UserID"), t2 = p.Field<DateTime>("RecordTime").Date.ToString("yyyy-MM-dd") } into m
+                         group p by new { UserID = p.Field<int>("UserID"), Date = p.Field<DateTime>("RecordTime").Date.ToString("yyyy-MM-dd") } into m
                          select new
                          {
-                             UserID = m.Key.t1,
-                             date = m.Key.t2,
+                             UserID = m.Key.UserID,
+                             date = m.Key.Date,
                              RecordTime = m.Max(n => n.Field<DateTime>("RecordTime"))
                          };
 
-                DataTable dtL = ChangeTable.ToDataTable(t2.ToList());
+                DataTable dtL = ChangeTable.ToDataTable(lastPerDay.ToList());
 
                 dgvtemp.Columns["dgv_Sequence"].Visible = true;
 
@@ -706,11 +698,11 @@ namespace FaceServerManager
 
                     if (newr["Temperature"].ToString() == "--")
                     {
-                        DataRow[] rowsFrekur = recorddtSource.Select(String.Format("UserID ={0}  and  (#{1}# <RecordTime and RecordTime<#{2}#) and Temperature<>'--'", UserID, RecordTime.AddMinutes(-15), RecordTime.AddMinutes(15)));
+                        DataRow[] nearbyRows = recorddtSource.Select(String.Format("UserID ={0}  and  (#{1}# <RecordTime and RecordTime<#{2}#) and Temperature<>'--'", UserID, RecordTime.AddMinutes(-15), RecordTime.AddMinutes(15)));
 
-                        if (rowsFrekur.Count() > 0)
+                        if (nearbyRows.Count() > 0)
                         {
-                            newr["Temperature"] = rowsFrekur[0]["Temperature"];
+                            newr["Temperature"] = nearbyRows[0]["Temperature"];
                         }
                     }
 
@@ -757,11 +749,11 @@ namespace FaceServerManager
                     {
                         if (newr["Temperature"].ToString() == "--")
                         {
-                            DataRow[] rowsFrekur = recorddtSource.Select(String.Format("UserID ={0}  and  ('{1}' <RecordTime and RecordTime<'{2}') and Temperature<>'--'", UserID, RecordTime.AddMinutes(-15), RecordTime.AddMinutes(15)));
+                            DataRow[] nearbyRows = recorddtSource.Select(String.Format("UserID ={0}  and  ('{1}' <RecordTime and RecordTime<'{2}') and Temperature<>'--'", UserID, RecordTime.AddMinutes(-15), RecordTime.AddMinutes(15)));
 
-                            if (rowsFrekur.Count() > 0)
+                            if (nearbyRows.Count() > 0)
                             {
-                                newr["Temperature"] = rowsFrekur[0]["Temperature"];
+                                newr["Temperature"] = nearbyRows[0]["Temperature"];
                             }
                         }
 
@@ -795,7 +787,6 @@ namespace FaceServerManager
                     }
                 }
 
-                DataRow[] drs = new DataRow[1];
                 ArrayList Absencelist = new ArrayList();
 
                 //按当天的打卡记录判断考勤状态
@@ -876,7 +867,7 @@ namespace FaceServerManager
                     dttemp.Rows.Remove(r);
                 }
 
-                if ((dttemp.Columns.IndexOf("ID") >= 0))
+                if (dttemp.Columns.IndexOf("ID") >= 0)
                 {
                     dttemp.Columns["ID"].ColumnName = "id";
                 }
@@ -950,7 +941,7 @@ namespace FaceServerManager
                         bool pic = cbxExportPic.Checked;
 
                         string extName = Path.GetExtension(flname).ToLower();
-                        if (extName.ToLower() == ".csv")
+                        if (extName == ".csv")
                         {
                             dgvtemp.Columns["dgv_PicPath"].Visible = false;
                             pic = false;
@@ -1082,7 +1073,7 @@ namespace FaceServerManager
                                     rc.UserID = userid1;
                                     rc.RecordTime = temptime;
                                     rc.Temperature = float.Parse(dt.Rows[k]["stemp"].ToString());
-                                    rc.PicPath = Application.StartupPath + "\\Record\\" + sn + "\\" + rc.RecordID + ".jpg"; ;
+                                    rc.PicPath = Application.StartupPath + "\\Record\\" + sn + "\\" + rc.RecordID + ".jpg";
 
                                     if (dt.Columns.Contains("abnormal_temperature"))
                                     {
@@ -1168,18 +1159,18 @@ namespace FaceServerManager
                 return;
             }
 
-            int tmp1, tmp2;
+            int startIndex, endIndex;
             DataTable dtNew = recorddtSource.Clone();
-            tmp1 = pageSize * (currentPage - 1);
+            startIndex = pageSize * (currentPage - 1);
             if (currentPage == 1)
-                tmp1 = 0;
-            tmp2 = pageSize * currentPage;
+                startIndex = 0;
+            endIndex = pageSize * currentPage;
             if (currentPage == pageCount)
-                tmp2 = recordCount;
+                endIndex = recordCount;
 
-            for (int i = tmp1; i < tmp2; i++)
+            for (int i = startIndex; i < endIndex; i++)
             {
-                dtNew.ImportRow((DataRow)recorddtSource.Rows[i]);
+                dtNew.ImportRow(recorddtSource.Rows[i]);
             }
 
             SettableCtl(this.dgvUserRecord, dtNew);
@@ -1450,17 +1441,11 @@ namespace FaceServerManager
             while (true)
             {
                 var t = new object();
-                bool lockTaken = false;
-                try
+                lock (t)
                 {
-                    Monitor.Enter(t, ref lockTaken);
                     // The search runs on the UI thread, so the record table and page fields are
                     // not replaced while paging or an export reads them.
                     this.Invoke(new InvokeHandler(SearchUserRecord));
-                }
-                finally
-                {
-                    if (lockTaken) Monitor.Exit(t);
                 }
 
                 Thread.Sleep(2000);
@@ -1488,11 +1473,11 @@ namespace FaceServerManager
         private void button1_Click(object sender, EventArgs e)
         {
             string smtpserver = "smtp.exmail.qq.com";
-            string fromaddress = "user@mail.example";
-            string copyaddress = "staff@company.example";
-            string mailbody = "Test sending e_mail";
-            string attachment = "Hello User, This is my first testing e_mail";
-            string fromname = "staff@company.example";
+            string toAddress = "user@mail.example";
+            string fromAddress = "staff@company.example";
+            string subject = "Test sending e_mail";
+            string body = "Hello User, This is my first testing e_mail";
+            string userName = "staff@company.example";
             string pwd = "<password>";
             string port = "587";
 
@@ -1501,15 +1486,15 @@ namespace FaceServerManager
             EmailInfo emailInfo = new EmailInfo();
             emailInfo.MailServer = smtpserver;
             emailInfo.MailPort = port;
-            emailInfo.UserName = fromname;
+            emailInfo.UserName = userName;
             emailInfo.Password = pwd;
-            emailInfo.ToMailAddress = fromaddress;
-            emailInfo.MailSubject = mailbody;
-            emailInfo.MailBody = attachment;
+            emailInfo.ToMailAddress = toAddress;
+            emailInfo.MailSubject = subject;
+            emailInfo.MailBody = body;
 
-            EmailManager mailserver = new EmailManager(smtpserver, fromaddress, copyaddress, mailbody, attachment, fromname, pwd, port, true, true);
-            mailserver.AddAttachments(flname);
-            mailserver.Send();
+            EmailManager emailManager = new EmailManager(smtpserver, toAddress, fromAddress, subject, body, userName, pwd, port, true, true);
+            emailManager.AddAttachments(flname);
+            emailManager.Send();
         }
 
         /// <summary>
@@ -1600,15 +1585,14 @@ namespace FaceServerManager
 
             if (this.dgvUserRecord.CurrentRow == null)
                 return;
-            int dtCol = this.dgvUserRecord.CurrentRow.Index;
-            string recordID = dgvUserRecord.Rows[dtCol].Cells["dgv_RecordID"].Value.ToString();
-            string str_sn = dgvUserRecord.Rows[dtCol].Cells["dgv_SN"].Value.ToString();
+            int rowIndex = this.dgvUserRecord.CurrentRow.Index;
+            string recordID = dgvUserRecord.Rows[rowIndex].Cells["dgv_RecordID"].Value.ToString();
+            string str_sn = dgvUserRecord.Rows[rowIndex].Cells["dgv_SN"].Value.ToString();
             string picpath = Application.StartupPath + "\\Record\\" + str_sn + "\\" + recordID + ".jpg";
 
             AlterUser altUser = new AlterUser();
             altUser.FormModel = "add";
 
-            UserInfo userinfo = new UserInfo();
             if (File.Exists(picpath))
             {
                 string recordFaceFolder = Application.StartupPath + "\\facedata";
@@ -1623,11 +1607,11 @@ namespace FaceServerManager
         {
             if (this.dgvUserRecord.CurrentRow == null)
                 return;
-            int dtCol = this.dgvUserRecord.CurrentRow.Index;
-            string id = dgvUserRecord.Rows[dtCol].Cells["dgv_ID"].Value.ToString();
-            string remark1 = (dgvUserRecord.Rows[dtCol].Cells["dgv_Remark1"].Value ?? "").ToString();
-            string remark2 = (dgvUserRecord.Rows[dtCol].Cells["dgv_Remark2"].Value ?? "").ToString();
-            string remark3 = (dgvUserRecord.Rows[dtCol].Cells["dgv_Remark3"].Value ?? "").ToString();
+            int rowIndex = this.dgvUserRecord.CurrentRow.Index;
+            string id = dgvUserRecord.Rows[rowIndex].Cells["dgv_ID"].Value.ToString();
+            string remark1 = (dgvUserRecord.Rows[rowIndex].Cells["dgv_Remark1"].Value ?? "").ToString();
+            string remark2 = (dgvUserRecord.Rows[rowIndex].Cells["dgv_Remark2"].Value ?? "").ToString();
+            string remark3 = (dgvUserRecord.Rows[rowIndex].Cells["dgv_Remark3"].Value ?? "").ToString();
 
             FormAddRecordRemark frm = new FormAddRecordRemark();
             frm.strID = id;
