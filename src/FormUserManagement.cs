@@ -637,7 +637,7 @@ namespace FaceServerManager
 
             foreach (DeviceInfo di in GlobalHelper.DeviceList)
             {
-                var v="";
+                var errstr="";
                 if (di.SN != "")
                 {
                     var devsn = di.SN;
@@ -657,11 +657,11 @@ namespace FaceServerManager
                     psi.IsBan = "0";
                     if (userManager.SelectPicSendState(di.ID, "", psi.UserID, "").Rows.Count <= 0)
                     {
-                        userManager.AddSendState(psi, out v);
+                        userManager.AddSendState(psi, out errstr);
                     }
-                    else if (!userManager.UpdateSendState(psi, out v))
+                    else if (!userManager.UpdateSendState(psi, out errstr))
                     {
-                        MessageBox.Show(devsn + v);
+                        MessageBox.Show(devsn + errstr);
                         continue;
                     }
 
@@ -696,9 +696,9 @@ namespace FaceServerManager
                         };
 
                         cordata.CommandContent = JsonConvert.SerializeObject(data);
-                        comManager.AddCommand(cordata, out v);
+                        comManager.AddCommand(cordata, out errstr);
                     }
-                    userManager.BanUser(neweduser.UserID, "0", out v);
+                    userManager.BanUser(neweduser.UserID, "0", out errstr);
                     string FileName = subPath + "\\" + neweduser.UserID + ".jpg";
                     string UPath_NewLab = UPath + "\\" + devsn + "\\";
                     if (!Directory.Exists(UPath_NewLab))
@@ -1032,15 +1032,14 @@ namespace FaceServerManager
 
                 DeviceManager dm = new DeviceManager();
                 DataTable deviceList = dm.SelectDevTable("", "");
-                foreach (Object obj in deviceList.Rows)
+                foreach (DataRow deviceRow in deviceList.Rows)
                 {
-                    DataRow newrow = (DataRow)obj;
-                    if (newrow["SN"].ToString() != "")
+                    if (deviceRow["SN"].ToString() != "")
                     {
-                        string devsn = newrow["SN"].ToString();
+                        string devsn = deviceRow["SN"].ToString();
 
                         var psinew = new SendState4FaceInfo();
-                        psinew.DevID = int.Parse(newrow["ID"].ToString());
+                        psinew.DevID = int.Parse(deviceRow["ID"].ToString());
                         psinew.UserID = userInfo.UserID;
                         // IsSend "0" marks the photo as not yet delivered to this terminal.
                         psinew.IsSend = "0";
@@ -1096,14 +1095,13 @@ namespace FaceServerManager
 
                 DeviceManager dm = new DeviceManager();
                 DataTable deviceList = dm.SelectDevTable("", "");
-                foreach (Object obj in deviceList.Rows)
+                foreach (DataRow deviceRow in deviceList.Rows)
                 {
-                    DataRow newrow = (DataRow)obj;
-                    if (newrow["SN"].ToString() != "")
+                    if (deviceRow["SN"].ToString() != "")
                     {
-                        string devsn = newrow["SN"].ToString();
+                        string devsn = deviceRow["SN"].ToString();
                         var psinew = new SendState4FaceInfo();
-                        psinew.DevID = int.Parse(newrow["ID"].ToString());
+                        psinew.DevID = int.Parse(deviceRow["ID"].ToString());
                         psinew.UserID = userInfo.UserID;
                         psinew.IsSend = "0";
                         // The send-state row may be absent for devices added after this user was
@@ -1479,7 +1477,7 @@ namespace FaceServerManager
 
                 foreach (DeviceInfo di in GlobalHelper.DeviceList)
                 {
-                    var v = "";
+                    var errstr = "";
                     if (di.SN != "")
                     {
                         var devsn = di.SN;
@@ -1499,11 +1497,11 @@ namespace FaceServerManager
                         psi.IsBan = "0";
                         if (userManager.SelectPicSendState(psi.DevID, "", psi.UserID, "").Rows.Count <= 0)
                         {
-                            userManager.AddSendState(psi, out v);
+                            userManager.AddSendState(psi, out errstr);
                         }
-                        else if (!userManager.UpdateSendState(psi, out v))
+                        else if (!userManager.UpdateSendState(psi, out errstr))
                         {
-                            MessageBox.Show(devsn + v);
+                            MessageBox.Show(devsn + errstr);
                             continue;
                         }
 
@@ -1536,9 +1534,9 @@ namespace FaceServerManager
                             };
 
                             cordata.CommandContent = JsonConvert.SerializeObject(data);
-                            comManager.AddCommand(cordata, out v);
+                            comManager.AddCommand(cordata, out errstr);
                         }
-                        userManager.BanUser(neweduser.UserID, "0", out v);
+                        userManager.BanUser(neweduser.UserID, "0", out errstr);
                         string FileName = subPath + "\\" + neweduser.UserID + ".jpg";
                         string UPath_NewLab = UPath + "\\" + devsn + "\\";
                         if (!Directory.Exists(UPath_NewLab))
