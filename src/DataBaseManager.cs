@@ -14,8 +14,8 @@ namespace FaceServerManager
             //从配置文件中获取数据库连接字符串
             String sqlConnecStr = ConfigurationManager.ConnectionStrings["connString"].ConnectionString;
             // GlobalHelper.Path_Data is inserted right after the last "Source=" (7 characters
-            // long), so the empty Data Source of App.config becomes the data file's full path. If "Source="
-            // is missing, LastIndexOf returns -1 and the insert lands at index 6.
+            // long), so the empty Data Source of App.config becomes the data file's full path.
+            // If "Source=" is missing, LastIndexOf returns -1 and the insert lands at index 6.
             SqlHelper.connString = sqlConnecStr.Insert(sqlConnecStr.LastIndexOf("Source=") + 7, GlobalHelper.Path_Data);
             AccessHelper.connString = sqlConnecStr.Insert(sqlConnecStr.LastIndexOf("Source=") + 7, GlobalHelper.Path_Data);
             
@@ -27,7 +27,8 @@ namespace FaceServerManager
         }
 
         /// <summary>
-        /// check whether a column (or, with no column given, a table) is missing: true when it does not exist
+        /// check whether a column (or, with no column given, a table) is missing: true when it
+        /// does not exist
         /// </summary>
         /// <param name="TableColumns">DataTable and Ext columns info</param>
         /// <returns>true  or false</returns>
